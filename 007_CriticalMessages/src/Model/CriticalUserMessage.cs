@@ -1,0 +1,16 @@
+using System;
+
+namespace CriticalMessages.Model
+{
+    /// <summary>
+    /// AddDisplayMessage1 prefixes Message with a timestamp in place.
+    /// </summary>
+    public class CriticalUserMessage
+    {
+        public string Message { get; set; } = "";
+        public Guid Guid { get; set; } = new Guid();
+        public CriticalUserMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Operations.Model
+{
+    /// <summary>
+    /// Adds two input waveforms sample by sample via the base class.
+    /// </summary>
+    class AddWaveforms : WaveformArithmetic
+    {
+        public AddWaveforms()
+        {
+            ArithmeticOperation = "Addition";
+        }
+    }
+}

@@ -1,0 +1,72 @@
+#pragma warning disable 1591
+
+namespace VisualOperationsEditor.Views {
+    
+    
+    /// <summary>
+    /// Integration
+    /// </summary>
+    public class Integration : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+        
+        #line 12 "..\..\..\..\..\View\Views\Integration.xaml"
+        internal System.Windows.Controls.TextBlock output1;
+        
+        #line default
+        #line hidden
+        
+        
+        #line 19 "..\..\..\..\..\View\Views\Integration.xaml"
+        internal System.Windows.Controls.TextBlock input1;
+        
+        #line default
+        #line hidden
+        
+        private bool _contentLoaded;
+        
+        public Integration() {
+            this.InitializeComponent();
+            (this.DataContext as VisualOperationsEditor.ViewModel.IntegrationViewModel).GetControlLocation = new VisualOperationsEditor.ViewModel.IntegrationViewModel.GetPoint(this.GetLocation); ;
+        }
+        
+        public System.Windows.Point GetLocation()
+        {
+            System.Windows.Point point = this.PointToScreen(new System.Windows.Point(0, 0));
+            System.Windows.PresentationSource source = System.Windows.PresentationSource.FromVisual(this);
+            System.Windows.Point point1 = source.CompositionTarget.TransformFromDevice.Transform(point);
+            point1.Y = point1.Y + this.ActualHeight;
+            return point1;
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            global::System.Uri resourceLocater = new global::System.Uri("/VisualOperationsEditor;component/views/integration.xaml", System.UriKind.Relative);
+            
+            #line 1 "..\..\..\..\..\View\Views\Integration.xaml"
+            global::System.Windows.Application.LoadComponent(this, resourceLocater);
+            
+            #line default
+            #line hidden
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId)
+            {
+            case 1:
+            this.output1 = ((System.Windows.Controls.TextBlock)(target));
+            return;
+            case 2:
+            this.input1 = ((System.Windows.Controls.TextBlock)(target));
+            return;
+            }
+            this._contentLoaded = true;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace WeldMonitorCommonClasses
+{
+    /// <summary>
+    /// Holds no members; derived classes get no change notification from it.
+    /// </summary>
+    public class ObservableObject
+    {
+    }
+}

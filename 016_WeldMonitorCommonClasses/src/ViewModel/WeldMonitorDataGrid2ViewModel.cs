@@ -1,0 +1,74 @@
+using System.Windows;
+using System.Windows.Input;
+
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+
+using Syncfusion.UI.Xaml.Grid;
+
+using WeldMonitorCommonClasses.Model;
+using WeldMonitorCommonClasses.ExtensionMethods;
+
+namespace WeldMonitorCommonClasses.ViewModel
+{
+	/// <summary>
+	/// Backs the waveform property value grid and supplies the list of sources a value can come
+	/// from.
+	/// </summary>
+	public class WeldMonitorDataGrid2ViewModel : INotifyPropertyChanged
+	{
+		public ObservableCollection<WaveformPropertyValue> WaveformPropertyValues
+		{
+			get { return this.waveformPropertyValues; }
+			set
+			{
+				this.waveformPropertyValues = value;
+				this.OnPropertyChanged("WaveformPropertyValues");
+			}
+		}
+		ObservableCollection<WaveformPropertyValue> waveformPropertyValues = new ObservableCollection<WaveformPropertyValue>();
+
+		public Visibility DeleteMenuItemVisible
+		{
+			get { return this.deleteMenuItemVisible; }
+			set
+			{
+				this.deleteMenuItemVisible = value;
+				this.OnPropertyChanged("DeleteMenuItemVisible");
+			}
+		}
+		Visibility deleteMenuItemVisible = Visibility.Collapsed;
+		/// <summary>
+		/// Filled once by the constructor; the grid offers these strings in the order they are
+		/// added.
+		/// </summary>
+		public ObservableCollection<string> UdfValueSources { get; set; }
+
+		public WeldMonitorDataGrid2ViewModel()
+		{
+			this.UdfValueSources = new ObservableCollection<string>();
+			this.UdfValueSources.Add("Use specified value");
+			this.UdfValueSources.Add("Use operation parameter");
+			this.UdfValueSources.Add("Enter at runtime");
+		}
+
+		public ICommand DeleteRowCommand { get; internal set; }
+
+		public ICommand InsertRowAboveCommand { get; internal set; }
+
+		public ICommand InsertRowBelowCommand { get; internal set; }
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		/// <summary>
+		/// The handler is copied first so the null check and the call use the same delegate.
+		/// </summary>
+		protected void OnPropertyChanged(string name)
+		{
+			PropertyChangedEventHandler handler = this.PropertyChanged;
+
+			if (handler != null)
+				handler(this, new PropertyChangedEventArgs(name));
+		}
+	}
+}
