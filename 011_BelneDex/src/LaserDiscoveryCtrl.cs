@@ -249,7 +249,7 @@ namespace BelneDex
 
                     // A successful lock records READY so discovery shows the locked-by-this-app
                     // icon instead of busy. Remove then Add overwrites any earlier entry.
-                    if ((res = GetSyncDomainAndConnect(ScannerNameSelected, out handle)) == SPK_RC.SPK_RC_OK)
+                    if ((res = GetSyncDomainAndConnect(ScannerNameSelected, out handle)) == SPK_RC.SPK_OPERATION_OK)
                     {
                         if (scannersLANStatus.Keys.Contains(ScannerNameSelected))
                         {
@@ -262,7 +262,7 @@ namespace BelneDex
                         // If the info call fails the scanner stays locked and READY; only an error
                         // is raised, not the Locked event.
                         res = (ScanPackHelper.SPK_RC)ScanPackHelper.ScanPackLib.spk_get_sync_domain_info(handle, ref si);
-                        if (res != SPK_RC.SPK_RC_OK)
+                        if (res != SPK_RC.SPK_OPERATION_OK)
                         {
                             OnScanPackError(new EvrariaScannerScanPackErrorEventArgs(ScannerNameSelected, (uint)res));
                         }
@@ -283,7 +283,7 @@ namespace BelneDex
 
                     // Success returns the scanner to AVAILABLE, so the next status change shows
                     // the available icon.
-                    if ((res = DisconnectAndCloseSyncDomain(ScannerNameSelected)) == SPK_RC.SPK_RC_OK)
+                    if ((res = DisconnectAndCloseSyncDomain(ScannerNameSelected)) == SPK_RC.SPK_OPERATION_OK)
                     {
                         if (scannersLANStatus.Keys.Contains(ScannerNameSelected))
                         {
@@ -312,7 +312,7 @@ namespace BelneDex
                         // In case that scanner is locked by some other app...
                         uint handle = 0;
                         SPK_RC res = (SPK_RC)ScanPackHelper.ScanPackLib.spk_get_sync_domain(ScannerNameSelected, ref handle);
-                        if (res == SPK_RC.SPK_RC_OK)
+                        if (res == SPK_RC.SPK_OPERATION_OK)
                         {
                             string errMsg = ScannerNameSelected + " is connected with SyncDomain handle: " + handle.ToString();
                             OnScanPackError(new EvrariaScannerScanPackErrorEventArgs(errMsg, 0));
@@ -321,7 +321,7 @@ namespace BelneDex
                             ScanPackHelper.ScanPackLib.MessageBag msgBag = new ScanPackHelper.ScanPackLib.MessageBag();
                             uint msgBagSz = 1024;
                             res = (SPK_RC)ScanPackHelper.ScanPackLib.spk_get_lock_owner(handle, ref msgBag, msgBagSz);
-                            if (res == SPK_RC.SPK_RC_OK)
+                            if (res == SPK_RC.SPK_OPERATION_OK)
                             {
                                 errMsg = ScannerNameSelected + " is locked by: " + msgBag.Message;
                                 OnScanPackError(new EvrariaScannerScanPackErrorEventArgs(errMsg, 0));
@@ -408,7 +408,7 @@ namespace BelneDex
                             res = (SPK_RC)ScanPackHelper.ScanPackLib.spk_get_sync_domain_names(ref sdNames, inMax, ref inSz);
                             // The early return still runs the finally block, so clicks are
                             // re-enabled and the table stays as it was.
-                            if (res != SPK_RC.SPK_RC_OK)
+                            if (res != SPK_RC.SPK_OPERATION_OK)
                             {
                                 // don't do any thing and return/exit...
                                 return;
@@ -601,7 +601,7 @@ namespace BelneDex
 
         #region Scans support
         /// <summary>
-        /// Returns SERVER_NOT_LOCKED without calling the library when the lock bit 0x1 is clear.
+        /// Returns DEVICE_UNLOCK_ERROR without calling the library when the lock bit 0x1 is clear.
         /// Unlock and close are both attempted; an unlock error wins, otherwise the close result is
         /// returned. The only caller passes ScannerNameSelected, so both names match.
         /// </summary>
@@ -612,16 +612,16 @@ namespace BelneDex
             ScanPackHelper.ScanPackLib.CheckScanner(ScannerNameSelected, ref ks);
 
             if ((ks & 0x1u) == 0)
-                return SPK_RC.SPK_RC_SERVER_NOT_LOCKED;
+                return SPK_RC.SPK_DEVICE_UNLOCK_ERROR;
 
             uint handle = 0;
 
             SPK_RC res = (SPK_RC)ScanPackHelper.ScanPackLib.spk_get_sync_domain(_name, ref handle);
-            if (res == SPK_RC.SPK_RC_OK)
+            if (res == SPK_RC.SPK_OPERATION_OK)
             {
                 SPK_RC resUnLock = (SPK_RC)ScanPackHelper.ScanPackLib.spk_unlock_sync_domain(handle);
                 SPK_RC resCloseDomain = (SPK_RC)ScanPackHelper.ScanPackLib.spk_close_sync_domain(handle);
-                res = resUnLock == SPK_RC.SPK_RC_OK ? resCloseDomain : resUnLock;
+                res = resUnLock == SPK_RC.SPK_OPERATION_OK ? resCloseDomain : resUnLock;
             }
 
             return res;
@@ -629,7 +629,7 @@ namespace BelneDex
 
         /// <summary>
         /// Locking is the connection. The handle is always written through finally, even on
-        /// failure; library exceptions map to GENERIC_ERROR.
+        /// failure; library exceptions map to UNKNOWN_EXCEPTION_CAUGHT.
         /// </summary>
         private SPK_RC GetSyncDomainAndConnect(string host_name, out uint _handle)
         {
@@ -638,7 +638,7 @@ namespace BelneDex
             try
             {
                 SPK_RC res = (SPK_RC)ScanPackHelper.ScanPackLib.spk_get_sync_domain(host_name, ref handle);
-                if (res != SPK_RC.SPK_RC_OK)
+                if (res != SPK_RC.SPK_OPERATION_OK)
                 {
                     return res;
                 }
@@ -646,16 +646,16 @@ namespace BelneDex
                 // In order to connect(lock) to the laser -->> to do connectivity
                 // according to the new logic, you just need to lock the laser.
                 res = (SPK_RC)ScanPackHelper.ScanPackLib.spk_lock_sync_domain(handle);
-                if (res != SPK_RC.SPK_RC_OK)
+                if (res != SPK_RC.SPK_OPERATION_OK)
                 {
                     return res;
                 }
 
-                return SPK_RC.SPK_RC_OK;
+                return SPK_RC.SPK_OPERATION_OK;
             }
             catch (Exception)
             {
-                return SPK_RC.SPK_RC_GENERIC_ERROR;
+                return SPK_RC.SPK_UNKNOWN_EXCEPTION_CAUGHT;
             }
             finally
             {

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WeldMonitor
+{
+    public partial class App : Application
+    {
+    }
+}

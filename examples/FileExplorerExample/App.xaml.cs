@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace FileExplorerExample
+{
+    public partial class App : Application
+    {
+    }
+}

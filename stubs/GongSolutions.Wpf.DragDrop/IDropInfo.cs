@@ -1,0 +1,11 @@
+// Stand-in for GongSolutions.Wpf.DragDrop.IDropInfo (GongSolutions.Wpf.DragDrop package): only the
+// drop effect 010 sets.
+using System.Windows;
+
+namespace GongSolutions.Wpf.DragDrop
+{
+    public interface IDropInfo
+    {
+        DragDropEffects Effects { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for GongSolutions.Wpf.DragDrop.IDropTarget (GongSolutions.Wpf.DragDrop package): the
+// drop handler interface 010 implements. Nothing attaches it (010's XAML sets no dd:DragDrop.*).
+namespace GongSolutions.Wpf.DragDrop
+{
+    public interface IDropTarget
+    {
+        void DragOver(IDropInfo dropInfo);
+        void Drop(IDropInfo dropInfo);
+    }
+}
