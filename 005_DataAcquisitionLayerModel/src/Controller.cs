@@ -4,6 +4,7 @@ using System.Threading;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using WeldMonitorCommonClasses.Model;
 
 namespace DataAcquisitionLayer.Model
 {

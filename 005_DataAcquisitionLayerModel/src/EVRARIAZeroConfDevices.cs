@@ -335,6 +335,7 @@ namespace DataAcquisitionLayer.Model
                     {
                         laserDevice.MessageIpAddress = dev.MessageIpAddress;
                         laserDevice.MessageIpPort = dev.MessageIpPort;
+                        laserDevice.CommandIpPort = dev.CommandIpPort;
                         laserDevice.UserName = dev.UserName;
                         laserDevice.RsaKeyLaser = dev.RsaKeyLaser;
                         devices.Add(laserDevice);

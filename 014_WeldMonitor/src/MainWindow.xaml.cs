@@ -1,4 +1,6 @@
+using System;
 using System.Windows;
+using WeldMonitor.ViewModel;
 
 namespace WeldMonitor
 {
@@ -7,6 +9,16 @@ namespace WeldMonitor
         public MainWindow()
         {
             InitializeComponent();
+        }
+
+        private void MenuExit_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            ((MainViewModel)DataContext).Dispose();
         }
     }
 }

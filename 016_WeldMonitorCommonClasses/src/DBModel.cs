@@ -925,6 +925,7 @@ namespace WeldMonitorCommonClasses {
                     System.Buffer.BlockCopy(blob, 0, samp.SamplesUInt16, 0, blobSize);
                 }
                 else if (samp.SampleType == (uint) SamplesContainer.SampleTypes.SampleTypeDouble) {
+                    samp.SamplesDouble = new double[samp.NSamples];
                     System.Buffer.BlockCopy(blob, 0, samp.SamplesDouble, 0, blobSize);
                 }
 

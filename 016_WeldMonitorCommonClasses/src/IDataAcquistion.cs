@@ -1,4 +1,5 @@
 using System;
+using WeldMonitorCommonClasses.Model;
 
 namespace WeldMonitorCommonClasses
 {

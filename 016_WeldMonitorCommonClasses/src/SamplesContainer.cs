@@ -6,7 +6,7 @@ namespace WeldMonitorCommonClasses
     /// Signal plus metadata. SampleType picks the resident array: 2u means SamplesUInt16, 8u means
     /// SamplesDouble. Only the array matching SampleType counts as loaded.
     /// </summary>
-    public class SamplesContainer : ISamplesContainer
+    public partial class SamplesContainer : ISamplesContainer
     {
         private int  _NSamples;
         private ushort[] _samplesUInt16;

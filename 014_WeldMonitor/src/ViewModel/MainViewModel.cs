@@ -1,9 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Input;
+using DataAcquisitionLayer.Model;
+using WeldMonitorCommonClasses.Model;
+using WeldMonitorCommonClasses.ViewModel;
+using WeldMonitorDatabaseUpgrades;
+
 namespace WeldMonitor.ViewModel
 {
     /// <summary>
     /// The main window's view model: creates the program's parts at start and releases them on exit.
     /// </summary>
-    public class MainViewModel
+    public class MainViewModel : INotifyPropertyChanged, IDisposable
     {
+        public WeldMonitorState WeldMonitorState { get; set; }
+
+        private readonly IDataAcquisitionLayer dataAcquisitionLayer;
+
+        public MainViewModel()
+        {
+            WeldMonitorState = new WeldMonitorState();
+            WeldMonitorStateStatic.WeldMonitorState = WeldMonitorState;
+
+            // The version fields are filled by DatabaseRequiresUpgrade, so it runs before anything
+            // else touches the database.
+            var databaseUpgrades = new DatabaseUpgrades();
+            if (databaseUpgrades.DatabaseRequiresUpgrade())
+            {
+                databaseUpgrades.UpgradeDatabase();
+            }
+
+            dataAcquisitionLayer = new DataAcquisitionLayer.Model.DataAcquisitionLayer();
+            DataAcquisitionLayerStatic.DataAcquisitionLayer = dataAcquisitionLayer;
+            dataAcquisitionLayer.DeviceNameListChanged += (s, e) => OnPropertyChanged("AvailableDeviceNames");
+            dataAcquisitionLayer.DeviceOnlineStatusChanged += (s, e) => OnPropertyChanged("DeviceOnlineText");
+            dataAcquisitionLayer.DataAcquisitionError += OnDataAcquisitionError;
+
+            SetDeviceCommand = new RelayCommand(o => SetDevice(), o => !string.IsNullOrEmpty(SelectedDeviceName));
+            StartCommand = new RelayCommand(o => Start(), o => dataAcquisitionLayer.IsDeviceOnline && !WeldMonitorState.IsDataAcquisitionInProgress);
+            StopCommand = new RelayCommand(o => Stop(), o => WeldMonitorState.IsDataAcquisitionInProgress);
+        }
+
+        /// <summary>
+        /// The devices found on the network, with "Other" last for a device given by address and port.
+        /// </summary>
+        public List<string> AvailableDeviceNames
+        {
+            get { return dataAcquisitionLayer.AvailableDeviceNames; }
+        }
+
+        private string selectedDeviceName = "";
+        public string SelectedDeviceName
+        {
+            get { return selectedDeviceName; }
+            set
+            {
+                selectedDeviceName = value;
+                OnPropertyChanged("SelectedDeviceName");
+                OnPropertyChanged("IsOtherDevice");
+            }
+        }
+
+        public bool IsOtherDevice
+        {
+            get { return SelectedDeviceName == "Other"; }
+        }
+
+        public string OtherDeviceIpAddress { get; set; } = "";
+        public string OtherDeviceIpPort { get; set; } = "";
+
+        public string DeviceOnlineText
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(dataAcquisitionLayer.DeviceId))
+                {
+                    return "No device";
+                }
+                return dataAcquisitionLayer.DeviceId + (dataAcquisitionLayer.IsDeviceOnline ? " online" : " offline");
+            }
+        }
+
+        public ICommand SetDeviceCommand { get; }
+        public ICommand StartCommand { get; }
+        public ICommand StopCommand { get; }
+
+        private void SetDevice()
+        {
+            try
+            {
+                if (IsOtherDevice)
+                {
+                    dataAcquisitionLayer.SetDevice(SelectedDeviceName, OtherDeviceIpAddress, OtherDeviceIpPort);
+                }
+                else
+                {
+                    dataAcquisitionLayer.SetDevice(SelectedDeviceName);
+                }
+            }
+            catch (Exception ex)
+            {
+                WeldMonitorState.StatusMessage = "Device not set: " + ex.Message;
+            }
+            OnPropertyChanged("DeviceOnlineText");
+        }
+
+        private void Start()
+        {
+            WeldMonitorState.SettingsMenuIsEnabled = false;
+            WeldMonitorState.IsDataAcquisitionInProgress = true;
+            dataAcquisitionLayer.StartDataAcquisition();
+        }
+
+        private void Stop()
+        {
+            dataAcquisitionLayer.StopDataAcquisition();
+        }
+
+        private void OnDataAcquisitionError(object sender, EventArgs e)
+        {
+            WeldMonitorState.StatusMessage = "Data acquisition error";
+        }
+
+        public void Dispose()
+        {
+            dataAcquisitionLayer.Dispose();
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
     }
 }

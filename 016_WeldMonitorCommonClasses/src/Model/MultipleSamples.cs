@@ -1,5 +1,3 @@
-using WeldMonitorCommonClasses.Model.WeldMonitorState;
-
 namespace WeldMonitorCommonClasses.Model
 {
     public class MultipleSamples

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Security.AccessControl;
+using System.Security.Principal;
 using System.Xml;
 
 namespace WeldMonitorCommonClasses.Model
@@ -106,6 +109,72 @@ namespace WeldMonitorCommonClasses.Model
             writer.WriteEndElement();
             writer.Close();
 
+        }
+
+        public MemoryStream WriteFileAsStream()
+        {
+            MemoryStream be = new MemoryStream();
+            {
+                XmlWriterSettings settings = new XmlWriterSettings();
+                settings.ConformanceLevel = ConformanceLevel.Fragment;
+
+                XmlWriter writer = XmlWriter.Create(be, settings);
+                writer.WriteStartElement("ProbeDefaults");
+                writer.WriteWhitespace("\n");
+
+                writer.WriteStartElement("SampleCount");
+                writer.WriteString(SampleCount.ToString());
+                writer.WriteEndElement();
+                writer.WriteWhitespace("\n");
+                writer.WriteWhitespace("\n");
+
+                writer.WriteStartElement("SamplingPeriodNs");
+                writer.WriteString(SamplingPeriodNs.ToString());
+                writer.WriteEndElement();
+                writer.WriteWhitespace("\n");
+                writer.WriteWhitespace("\n");
+
+                writer.WriteStartElement("CoalescePeriodNs");
+                writer.WriteString(CoalescePeriodNs.ToString());
+                writer.WriteEndElement();
+                writer.WriteWhitespace("\n");
+                writer.WriteWhitespace("\n");
+
+                foreach (string probeName in ProbeName)
+                {
+                    writer.WriteStartElement("ProbeName");
+                    writer.WriteString(probeName);
+                    writer.WriteEndElement();
+                    writer.WriteWhitespace("\n");
+                }
+                writer.WriteWhitespace("\n");
+
+                writer.WriteStartElement("TriggerType");
+                writer.WriteString(TriggerType);
+                writer.WriteEndElement();
+                writer.WriteWhitespace("\n");
+                writer.WriteWhitespace("\n");
+
+                writer.WriteStartElement("RearmDelaySec");
+                writer.WriteString(RearmDelaySec.ToString());
+                writer.WriteEndElement();
+                writer.WriteWhitespace("\n");
+                writer.WriteWhitespace("\n");
+
+                writer.WriteEndElement();
+                writer.Close();
+
+                if (File.Exists(LocalFolder + "ProbeDef.xml"))
+                {
+                    SecurityIdentifier Sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                    NTAccount NTUsers = Sid.Translate(typeof(NTAccount)) as NTAccount;
+                    string users = NTUsers.ToString();
+                    FileSecurity fSecurity = File.GetAccessControl(LocalFolder + "ProbeDef.xml");
+                    fSecurity.AddAccessRule(new FileSystemAccessRule(users, FileSystemRights.FullControl, AccessControlType.Allow));
+                    File.SetAccessControl(LocalFolder + "ProbeDef.xml", fSecurity);
+                }
+            }
+            return be;
         }
         #endregion Methods
     }

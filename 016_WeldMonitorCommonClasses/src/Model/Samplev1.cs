@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NLog;
-using FileManagerv3Common.Model;
 
 namespace WeldMonitorCommonClasses.Model
 {
@@ -28,6 +27,10 @@ namespace WeldMonitorCommonClasses.Model
         public String Comment { get; set; }
         public String SerialNumber { get; set; }
         public Item Item { get; set; }
+        public Weldment Weldment { get; set; }
+        public Device Device { get; set; }
+        public ReferenceLimits ReferenceLimits { get; set; }
+        public ReferenceLimitsCheckResult ReferenceLimitsCheckResult { get; set; }
         public List<ChannelDatav1> ChannelData
         {
             get { return channelData; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows;
 
 namespace WeldMonitorCommonClasses.Model
@@ -22,6 +23,9 @@ namespace WeldMonitorCommonClasses.Model
         public Visibility CustomDateRangeVisibility { get; set; }
         public DateTime CustomStartDate { get; set; }
         public DateTime CustomEndDate { get; set; }
+        // Rows ticked in the data selector grid, in row order, and the grid's own saved state
+        public List<bool> RowSelected { get; set; }
+        public Stream SfDataGrid { get; set; }
 
 
 

@@ -8,7 +8,7 @@ namespace WeldMonitorCommonClasses.Model
     /// assigned again. The notification strings must stay identical to the property names for
     /// bindings to update.
     /// </summary>
-    public class SelectedOperations : INotifyPropertyChanged
+    public partial class SelectedOperations : INotifyPropertyChanged
     {
         private Channelv1 selectedChannel;
         public Channelv1 SelectedChannel

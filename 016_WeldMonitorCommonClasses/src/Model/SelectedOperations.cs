@@ -7,7 +7,7 @@ namespace WeldMonitorCommonClasses.Model
     /// <summary>
     /// An operation diagram set, loaded and saved by Id together with its connectors and groups.
     /// </summary>
-    public class SelectedOperations
+    public partial class SelectedOperations
     {
         public string Id { get; set; }
         public List<OperationDiagramData> OperationList { get; set; }

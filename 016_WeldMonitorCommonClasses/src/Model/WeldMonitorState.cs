@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO.Ports;
 using System.Net.Sockets;
@@ -15,6 +16,23 @@ namespace WeldMonitorCommonClasses.Model
     {
 
         public DataCollectionDisplayProcessor DataCollectionDisplayProcessor { get; set; }
+
+        /// <summary>
+        /// The Operations.Model.OperationsExecutor that runs the selected operations. This assembly
+        /// cannot reference the one that defines it, so its members are bound at run time.
+        /// </summary>
+        public dynamic OperationsExecutor { get; set; }
+
+        public AnalysisResults PreviousAnalysisResults { get; set; } = new AnalysisResults();
+        public PluginEvents PluginEvents { get; set; } = new PluginEvents();
+        public ObservableCollection<ViewModel.ConstantDisplayData> ConstantsDisplay { get; set; } = new ObservableCollection<ViewModel.ConstantDisplayData>();
+
+        /// <summary>
+        /// Data set that samples are saved under.
+        /// </summary>
+        public string DataSetName { get; set; } = "";
+
+        public Device CurrentDevice { get; set; } = new Device();
         
         /// <summary>
         /// Each window reference stays null until something assigns an open window to it.

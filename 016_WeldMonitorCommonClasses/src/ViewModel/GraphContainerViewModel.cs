@@ -15,7 +15,6 @@ using SciChart.Charting.Model.ChartSeries;
 using SciChart.Charting.Visuals.Annotations;
 using SciChart.Charting.Visuals.Axes.LabelProviders;
 using System.Dynamic;
-using WeldMonitorCommonClasses.View;
 
 namespace WeldMonitorCommonClasses.ViewModel
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 
-using WeldMonitorCommonClasses.Model.Methods;
 using WeldMonitorCommonClasses.Model;
 using WeldMonitorCommonClasses.Model.DataAccess;
 

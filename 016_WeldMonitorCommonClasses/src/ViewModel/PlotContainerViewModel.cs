@@ -405,6 +405,26 @@ namespace WeldMonitorCommonClasses.ViewModel
         BinaryPlotDataSeries.Add(fastLineSeries);
         }
 
+        /// <summary>
+        /// Adds a series as it is, drawn at every point and leaving the tick label format alone
+        /// (used for reference limit bands).
+        /// </summary>
+        public void AddSeriesNoResampling(XyDataSeries<float, float> xySeries, System.Windows.Media.Color color)
+        {
+            PlotDataSeries.Add(new FastLineRenderableSeries { DataSeries = xySeries, Stroke = color });
+        }
+
+        /// <summary>
+        /// Removes the plotted series with that series name.
+        /// </summary>
+        public void RemoveSeries(string seriesName)
+        {
+            foreach (var rs in PlotDataSeries.Where(x => x.DataSeries?.SeriesName == seriesName).ToList())
+            {
+                PlotDataSeries.Remove(rs);
+            }
+        }
+
         private IRange _sharedXVisibleRange = new DoubleRange(0, 10);
         public IRange SharedXVisibleRange
         {

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using Syncfusion.UI.Xaml.Grid;
 
 using WeldMonitorCommonClasses.Model;
-using WeldMonitorCommonClasses.ExtensionMethods;
 
 namespace WeldMonitorCommonClasses.ViewModel
 {

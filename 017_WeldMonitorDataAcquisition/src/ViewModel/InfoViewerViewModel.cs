@@ -8,8 +8,6 @@ using System.Linq;
 using System.Windows;
 using WeldMonitorCommonClasses.Model;
 using WeldMonitorCommonClasses.Model.DataAccess;
-using WeldMonitorCommonClasses.Model.DataAccess.ControlDataAccess;
-using WeldMonitorDataAcquisition.Model;
 
 namespace WeldMonitorDataAcquisition.ViewModel
 {
@@ -389,7 +387,7 @@ namespace WeldMonitorDataAcquisition.ViewModel
         {
             // WeldMonitorState is not set in this class, so it must be assigned before a checkbox
             // is ticked.
-            WeldMonitorState.dataCollectionDisplayProcessor.AddSampleToDisplayList(sampleId);
+            WeldMonitorState.DataCollectionDisplayProcessor.AddSampleToDisplayList(sampleId);
         }
 
         /// <summary>
@@ -413,7 +411,7 @@ namespace WeldMonitorDataAcquisition.ViewModel
         }
         private void DoSampleUnchecked(string sampleId)
         {
-            WeldMonitorState.dataCollectionDisplayProcessor.RemoveSampleFromDisplay(sampleId);
+            WeldMonitorState.DataCollectionDisplayProcessor.RemoveSampleFromDisplay(sampleId);
         }
 
         #endregion

@@ -18,7 +18,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
     /// Holds one SQLite connection per instance, opened by the constructor. Opening can show
     /// message boxes and may create the database file, so this class expects to run on a UI thread.
     /// </summary>
-    public class DataAccessor
+    public partial class DataAccessor
     {
         private static Logger logger = LogManager.GetCurrentClassLogger();
         private DataAccessDefinitions dataAccessDefinitions =

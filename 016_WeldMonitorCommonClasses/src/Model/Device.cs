@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Net;
 using System.Net.Sockets;
-using WeldMonitorCommonClasses.Utilities;
-using WeldMonitorDataAcquisition.ViewModel;
 
-namespace WeldMonitorDataAcquisition.Model
+namespace WeldMonitorCommonClasses.Model
 {
     public class Device : INotifyPropertyChanged
     {

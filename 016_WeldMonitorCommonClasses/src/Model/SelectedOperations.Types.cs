@@ -1,0 +1,10 @@
+namespace OperationsCommon
+{
+    // The selections SelectedOperations.2.cs holds (it imports this namespace). Nothing reads a
+    // member of them, so they carry none.
+    public class ComputeOperation { }
+    public class Interface { }
+    public class Mappingv1 { }
+    public class Format { }
+    public class Collection { }
+}
