@@ -18,4 +18,8 @@ namespace SciChart.Charting.Visuals.RenderableSeries
         public int StrokeThickness { get; set; } = 1;
         public bool AntiAliasing { get; set; } = true;
     }
+
+    public class FastLineRenderableSeriesForMvvm : FastLineRenderableSeries
+    {
+    }
 }

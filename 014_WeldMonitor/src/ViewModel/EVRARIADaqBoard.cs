@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Linq.Expressions;
 using System.Net.NetworkInformation;
-using Microsoft.Practices.ServiceLocation;
+using WeldMonitorCommonClasses.Model;
 using System.Runtime.InteropServices;
 using System.IO;
 
@@ -519,8 +519,8 @@ namespace WeldMonitor.ViewModel
                                     {
                                         string log = "Header received. Expecting " + hdrForWrite.NumSamples.ToString() + " samples @ " +
                                             (1 / (hdrForWrite.SamplePeriodNs*1e-9)).ToString() + "Hz";
-                                        DAQCallbackResult logResult = new DAQCallbackResult(log);
-                                        ProgressReportFunc(logResult);
+                                        DAQCallbackResult headerLogResult = new DAQCallbackResult(log);
+                                        ProgressReportFunc(headerLogResult);
                                     }
                                     
 

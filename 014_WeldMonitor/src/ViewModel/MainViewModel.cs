@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Windows;
 using System.Windows.Input;
 using DataAcquisitionLayer.Model;
+using WeldMonitor.Model;
+using WeldMonitor.Properties;
+using WeldMonitor.Views;
 using WeldMonitorCommonClasses.Model;
 using WeldMonitorCommonClasses.ViewModel;
 using WeldMonitorDatabaseUpgrades;
@@ -15,6 +19,8 @@ namespace WeldMonitor.ViewModel
     public class MainViewModel : INotifyPropertyChanged, IDisposable
     {
         public WeldMonitorState WeldMonitorState { get; set; }
+
+        public WeldMonitorHardwareInterface WeldMonitorHardwareInterface { get; } = new WeldMonitorHardwareInterface();
 
         private readonly IDataAcquisitionLayer dataAcquisitionLayer;
 
@@ -40,6 +46,7 @@ namespace WeldMonitor.ViewModel
             SetDeviceCommand = new RelayCommand(o => SetDevice(), o => !string.IsNullOrEmpty(SelectedDeviceName));
             StartCommand = new RelayCommand(o => Start(), o => dataAcquisitionLayer.IsDeviceOnline && !WeldMonitorState.IsDataAcquisitionInProgress);
             StopCommand = new RelayCommand(o => Stop(), o => WeldMonitorState.IsDataAcquisitionInProgress);
+            OptionsCommand = new RelayCommand(o => OpenOptions(), o => true);
         }
 
         /// <summary>
@@ -85,6 +92,7 @@ namespace WeldMonitor.ViewModel
         public ICommand SetDeviceCommand { get; }
         public ICommand StartCommand { get; }
         public ICommand StopCommand { get; }
+        public ICommand OptionsCommand { get; }
 
         private void SetDevice()
         {
@@ -116,6 +124,26 @@ namespace WeldMonitor.ViewModel
         private void Stop()
         {
             dataAcquisitionLayer.StopDataAcquisition();
+        }
+
+        private WeldMonitorOptionsViewModel optionsViewModel;
+
+        private void OpenOptions()
+        {
+            var options = new WeldMonitorOptions { Owner = Application.Current.MainWindow };
+            optionsViewModel = (WeldMonitorOptionsViewModel)options.DataContext;
+            optionsViewModel.MainViewModel = this;
+            optionsViewModel.SignalWeldOutOfLimits = Settings.Default.SignalWeldOutOfLimits;
+            options.ShowDialog();
+        }
+
+        /// <summary>
+        /// Called by the options dialog's OK: keeps its values in the program's settings.
+        /// </summary>
+        public void SaveSettings()
+        {
+            Settings.Default.SignalWeldOutOfLimits = optionsViewModel.SignalWeldOutOfLimits;
+            Settings.Default.Save();
         }
 
         private void OnDataAcquisitionError(object sender, EventArgs e)

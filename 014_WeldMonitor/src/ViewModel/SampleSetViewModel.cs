@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using GalaSoft.MvvmLight;
+using ObservableObject = GalaSoft.MvvmLight.ObservableObject;
 using GalaSoft.MvvmLight.Command;
 using SciChart.Charting.Model.ChartSeries;
 using SciChart.Charting.Model.DataSeries;

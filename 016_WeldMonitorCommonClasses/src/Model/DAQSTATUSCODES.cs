@@ -21,6 +21,18 @@ namespace WeldMonitorCommonClasses.Model
         WAITING_FOR_GAP_IN_TRANSMISSIONS_FAILED = 13,
         ERROR_DATABASE_NOT_PRESENT = 14,
         ERROR_TIMED_OUT_WAITING_FOR_DATA = 15,
+        INITIALIZED = 16,
+        INVALID_STREAM_HEADER = 17,
+        /// <summary>
+        /// The names the DAQ board driver (014 EVRARIADaqBoard) uses for the codes above.
+        /// </summary>
+        OK = SUCCESS,
+        WAITING_FOR_PROBE_TO_RESPOND = WAITING_FOR_DATA,
+        DATA_COLLECTING_SAMPLES = RECEIVING_DATA,
+        UNABLE_TO_OPEN_CONNECTION = ERROR_CONNECTING_OR_OPENING_DEVICE,
+        UNABLE_TO_CREATE_TEMP_FILE = ERROR_WRITING_TEMP_FILE,
+        RECORDING_FORCE_EXIT = FORCED_EXIT_BY_USER,
+        TIMEOUT_WHILE_WAITING_FOR_RESULT = ERROR_TIMED_OUT_WAITING_FOR_DATA,
         /// <summary>
         /// The only negative value. It marks a message that is not a status, so checks based on
         /// ranges must leave it out.

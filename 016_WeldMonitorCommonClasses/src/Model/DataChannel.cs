@@ -15,5 +15,7 @@ namespace WeldMonitorCommonClasses.Model
         public List<XyDataSeries<float, float>> filteredxyDataSeries = new List<XyDataSeries<float, float>>();
 
         public PlotContainerViewModel filteredDataPlotContainer;
+
+        public IFilterValueProvider channelfsvm;
     }
 }

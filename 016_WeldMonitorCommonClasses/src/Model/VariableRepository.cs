@@ -104,6 +104,15 @@ namespace WeldMonitorCommonClasses.Model
             }
         }
 
+        /// <summary>
+        /// A variable's key is its place, from 1, among the variables FindVariables found; 0 when
+        /// no variable has that name.
+        /// </summary>
+        public static int GetKeyForVariableName(string variableName)
+        {
+            return variables.FindIndex(x => x.VariableName == variableName) + 1;
+        }
+
         public static Dictionary<string, string> InitializeValues()
         {
             Dictionary<string, string> ret = new Dictionary<string, string>();

@@ -302,6 +302,8 @@ namespace WeldMonitorCommonClasses.ViewModel
             DateRangeSelectors.Add("Last month");
             DateRangeSelectors.Add("All dates");
             DateRangeSelectors.Add("Custom date range");
+            // The lists are made after the view has bound, so the view is told of them.
+            OnPropertyChanged("DateRangeSelectors");
 
             DateRange = "Today";
         }
@@ -314,7 +316,11 @@ namespace WeldMonitorCommonClasses.ViewModel
             MostRecentSelectors.Add("10");
             MostRecentSelectors.Add("20");
             MostRecentSelectors.Add("50");
+            OnPropertyChanged("MostRecentSelectors");
             MostRecent = "10";
+            // Unchanged from its default, so the setter raised nothing; the list's selection
+            // follows it only now.
+            OnPropertyChanged("MostRecent");
         }
 
         private void GetAllWaveforms()

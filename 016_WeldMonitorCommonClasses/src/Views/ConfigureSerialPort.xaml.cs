@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 
 using System.Windows;
 using System.Windows.Controls;
-using OpCommon;
 using System.Timers;
 
 namespace WeldMonitorCommonClasses.Views

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using OpCommon;
 using System.Timers;
 
 using System.Windows;

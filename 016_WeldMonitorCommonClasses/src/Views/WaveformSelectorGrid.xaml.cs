@@ -28,7 +28,7 @@ namespace WeldMonitorCommonClasses.Views
                 var records = dataGrid.View.Records;
                 foreach (var it in records)
                 {
-                    (it.Data as WaveformSelector).Selected = true;
+                    (it.Data as Model.WaveformSelector).Selected = true;
                 }
             }
             // Refreshes the view so the row check boxes redraw with the new values.
@@ -42,7 +42,7 @@ namespace WeldMonitorCommonClasses.Views
                 var records = dataGrid.View.Records;
                 foreach (var it in records)
                 {
-                    (it.Data as WaveformSelector).Selected = false;
+                    (it.Data as Model.WaveformSelector).Selected = false;
                 }
             }
             dataGrid.View.Refresh();
@@ -131,7 +131,7 @@ namespace WeldMonitorCommonClasses.Views
             (this.DataContext as WaveformSelectorGridViewModel).GridFilteredWaveforms.Clear();
             foreach (var item in dataGrid.View.Records)
             {
-                WaveformSelector row = item.Data as WaveformSelector;
+                Model.WaveformSelector row = item.Data as Model.WaveformSelector;
                 (this.DataContext as WaveformSelectorGridViewModel).GridFilteredWaveforms.Add(row);
             }
         }

@@ -40,6 +40,32 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
             SaveAnalysisParametersRows(ap);
         }
 
+        /// <summary>
+        /// The AnalysisParameterSet rows only (Guid, ID, Description, CreatedWhen, filter settings);
+        /// selectors, filters and limit parameters are not loaded.
+        /// </summary>
+        public List<AnalysisParameters> GetAnalysisParameterSetsIdInfo()
+        {
+            var sets = new List<AnalysisParameters>();
+            using (SQLiteDataReader reader = NewCommand(
+                "Select Guid, ID, Description, CreatedWhen, FilterAllFrequency, FilterType from AnalysisParameterSet").ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    sets.Add(new AnalysisParameters
+                    {
+                        DbGuid = Guid.Parse(reader.GetString(0)),
+                        Id = reader.GetString(1),
+                        Description = reader.GetString(2),
+                        CreatedWhen = Convert.ToDateTime(reader.GetString(3)),
+                        AllFilterFrequency = Convert.ToSingle(reader.GetValue(4)),
+                        FilterType = (FilterType)Convert.ToInt32(reader.GetValue(5)),
+                    });
+                }
+            }
+            return sets;
+        }
+
         private SQLiteCommand AnalysisParametersCommand(string sql, AnalysisParameters ap)
         {
             return NewCommand(sql, "@Guid", ap.DbGuid.ToString(), "@Id", ap.Id ?? "", "@Description", ap.Description ?? "",
