@@ -77,7 +77,7 @@ namespace CommonMethodsLibrary
         }
 
         /// <summary>
-        /// Entry point for Thread.Start, which passes a single object. Any argument other than the
+        /// Entry point for SynchronizationContext.Post, which passes a single object. Any argument other than the
         /// three-dictionary tuple leaves tuple null and throws on the next line.
         /// </summary>
         public void ExecuteAnalysis(
@@ -130,7 +130,7 @@ namespace CommonMethodsLibrary
         /// </summary>
         private void CreateBinaryResultsWindow()
         {
-            WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow = new DisplayBinaryResult();
+            WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow = new WeldMonitorCommonClasses.Views.DisplayBinaryResult();
 
             var brvm = new DisplayBinaryResultViewModel();
             WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow.DataContext = brvm;
@@ -148,7 +148,7 @@ namespace CommonMethodsLibrary
         /// </summary>
         private void CreateConstantsWindow()
         {
-            WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow = new DisplayConstant();
+            WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow = new WeldMonitorCommonClasses.Views.DisplayConstant();
 
             var brvm = new DisplayConstantViewModel();
             WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow.DataContext = brvm;
@@ -400,8 +400,8 @@ namespace CommonMethodsLibrary
         }
 
         /// <summary>
-        /// Runs on a worker thread started by BusinessLogic. The windows created here therefore
-        /// belong to that thread's dispatcher and not to the main UI thread.
+        /// Runs on the UI thread, where BusinessLogic posts it, so the windows created here belong
+        /// to the main UI thread's dispatcher.
         /// </summary>
         public void ExecuteAnalysis(
             OperationParametersDictionary operationParameters,
@@ -456,22 +456,94 @@ namespace CommonMethodsLibrary
             // Open a socket if SendSocketMessage is a selected analysis operation
             var usesSocket = UsesSocket();
 
+            // The display operations of this analysis name the results windows to open. They are
+            // opened before the operations run, so that the executor hands them to the operations.
+            foreach (var operation in WeldMonitorStateStatic.WeldMonitorState.CurrentOperations.OperationList)
+            {
+                WeldMonitorStateStatic.WeldMonitorState.PreviousAnalysisResults.DisplayResult.Add(new DisplayResultItem { ComponentType = operation.OperationName });
+            }
+
+            // Determine if there are any constant, binary result, or display execution time items
+            // in the results to display.
+            foreach (var item in WeldMonitorStateStatic.WeldMonitorState.PreviousAnalysisResults.DisplayResult)
+            {
+
+                if (item.ComponentType == "DisplayBinaryResult")
+                {
+                    usesBinaryResultOperation = true;
+                }
+                if (item.ComponentType == "DisplayConstant")
+                {
+                    usesConstantOperation = true;
+                }
+                if (item.ComponentType == "DisplayExecutionTime")
+                {   
+                    usesDisplayExecutionTimeOperation = true;
+                }
+            }
+
+            // Display plots and binary results if the operations includes results to be displayed.
+            WeldMonitorStateStatic.WeldMonitorState.ResultsWindow = null;               
+            WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow = null;
+            WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow = null;
+            WeldMonitorStateStatic.WeldMonitorState.DisplayExecutionTimeWindow = null;
+
+            // Each extra window is created only when at least one matching display item came
+            // from the analysis.
+            if (usesBinaryResultOperation)
+            {
+                CreateBinaryResultsWindow();
+
+                WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow.Dispatcher.InvokeAsync(() =>
+                {
+                    // Display the binary results display vm with the analysis results
+                    WeldMonitorStateStatic.WeldMonitorState.PluginEvents.RaiseBinaryAnalysisResultsEvent();
+                }
+                );
+            }
+
+            if (usesConstantOperation)
+            {
+                CreateConstantsWindow();
+
+                WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow.Dispatcher.InvokeAsync(() =>
+                {
+                    WeldMonitorStateStatic.WeldMonitorState.PluginEvents.RaiseConstantAnalysisResultsEvent();
+                    // Shown only after the constants event, so the window opens already
+                    // filled.
+                    WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow.Show();
+                }
+                );
+            }
+
+            if (usesDisplayExecutionTimeOperation)
+            {
+                CreateDisplayExecutionTimeWindow();
+
+                WeldMonitorStateStatic.WeldMonitorState.DisplayExecutionTimeWindow.Dispatcher.InvokeAsync(() =>
+                {
+                    WeldMonitorStateStatic.WeldMonitorState.PluginEvents.RaiseDisplayExecutionTimeAnalysisResultsEvent();
+                }
+                );
+            }
+
             // Execute the operations in the List<Operations>.
             int result = 1;
-            // result starts at 1, so a failure inside ExecuteOperations still goes on to display
+            // result starts at 1, so a failure inside Execute still goes on to display
             // the earlier state. Only an explicit -1 skips the display step.
             try
             {
-                result = WeldMonitorStateStatic.WeldMonitorState.OperationsExecutor.ExecuteOperations(
-                    WeldMonitorStateStatic.WeldMonitorState.OperationParametersDisplay,
-                    WeldMonitorStateStatic.WeldMonitorState.VariablesDisplay,
-                    WeldMonitorStateStatic.WeldMonitorState.ListVariablesDisplay,
-                    WeldMonitorStateStatic.WeldMonitorState.DisplayResult,
-                    WeldMonitorStateStatic.WeldMonitorState.CurrentOperations,
-                    Sample,
-                    operationParameters,
-                    operationVariablesWithValues,
-                    operationListVariablesWithValues);
+                var operationsExecutor = (OperationsExecutor)WeldMonitorStateStatic.WeldMonitorState.OperationsExecutor;
+                operationsExecutor.Sample = Sample;
+                operationsExecutor.OperationParameters = operationParameters;
+                operationsExecutor.WaveformPropertyInfo = operationVariablesWithValues;
+                operationsExecutor.VariableValues = operationListVariablesWithValues;
+                operationsExecutor.ComPort = WeldMonitorStateStatic.WeldMonitorState.CurrentSerialPort;
+                operationsExecutor.OutputNetworkStream = WeldMonitorStateStatic.WeldMonitorState.OutputNetworkStream;
+                operationsExecutor.BinaryResultDisplay = WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow as WeldMonitorCommonClasses.Views.DisplayBinaryResult;
+                operationsExecutor.ConstantsDisplay = WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow as WeldMonitorCommonClasses.Views.DisplayConstant;
+                operationsExecutor.ExecutionTimeDisplay = WeldMonitorStateStatic.WeldMonitorState.DisplayExecutionTimeWindow as WeldMonitorCommonClasses.Views.DisplayExecutionTime;
+                operationsExecutor.Execute(WeldMonitorStateStatic.WeldMonitorState.CurrentOperations.OperationList);
             }
             catch (Exception ex)
             {
@@ -753,30 +825,6 @@ namespace CommonMethodsLibrary
                     }
                 }
 
-                // Determine if there are any constant, binary result, or display execution time items
-                // in the results to display.
-                foreach (var item in WeldMonitorStateStatic.WeldMonitorState.PreviousAnalysisResults.DisplayResult)
-                {
-
-                    if (item.ComponentType == "DisplayBinaryResult")
-                    {
-                        usesBinaryResultOperation = true;
-                    }
-                    if (item.ComponentType == "DisplayConstant")
-                    {
-                        usesConstantOperation = true;
-                    }
-                    if (item.ComponentType == "DisplayExecutionTime")
-                    {   
-                        usesDisplayExecutionTimeOperation = true;
-                    }
-                }
-
-                // Display plots and binary results if the operations includes results to be displayed.
-                WeldMonitorStateStatic.WeldMonitorState.ResultsWindow = null;               
-                WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow = null;
-                WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow = null;
-                WeldMonitorStateStatic.WeldMonitorState.DisplayExecutionTimeWindow = null;
 
                 if (testingSingleScreen)
                 {
@@ -804,44 +852,6 @@ namespace CommonMethodsLibrary
                     );
                 }
 
-                // Each extra window is created only when at least one matching display item came
-                // from the analysis.
-                if (usesBinaryResultOperation)
-                {
-                    CreateBinaryResultsWindow();
-
-                    WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow.Dispatcher.InvokeAsync(() =>
-                    {
-                        // Display the binary results display vm with the analysis results
-                        WeldMonitorStateStatic.WeldMonitorState.PluginEvents.RaiseBinaryAnalysisResultsEvent();
-                    }
-                    );
-                }
-
-                if (usesConstantOperation)
-                {
-                    CreateConstantsWindow();
-
-                    WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow.Dispatcher.InvokeAsync(() =>
-                    {
-                        WeldMonitorStateStatic.WeldMonitorState.PluginEvents.RaiseConstantAnalysisResultsEvent();
-                        // Shown only after the constants event, so the window opens already
-                        // filled.
-                        WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow.Show();
-                    }
-                    );
-                }
-
-                if (usesDisplayExecutionTimeOperation)
-                {
-                    CreateDisplayExecutionTimeWindow();
-
-                    WeldMonitorStateStatic.WeldMonitorState.DisplayExecutionTimeWindow.Dispatcher.InvokeAsync(() =>
-                    {
-                        WeldMonitorStateStatic.WeldMonitorState.PluginEvents.RaiseDisplayExecutionTimeAnalysisResultsEvent();
-                    }
-                    );
-                }
             }
         }
 

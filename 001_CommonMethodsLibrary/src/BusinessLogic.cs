@@ -15,8 +15,8 @@ using VariableListDictionary = System.Collections.Generic.Dictionary<string, str
 namespace CommonMethodsLibrary
 {
     /// <summary>
-    /// Handles events from the data acquisition layer. When a sample ends, it starts the analysis
-    /// on a new thread.
+    /// Handles events from the data acquisition layer. When a sample ends, it posts the analysis
+    /// to the UI thread (UiContext), which owns the results windows and plots.
     /// </summary>
     public class BusinessLogic
     {
@@ -112,8 +112,8 @@ namespace CommonMethodsLibrary
         }
 
         /// <summary>
-        /// The shared analysisHelper runs on every new thread. Two samples ending close together
-        /// can run the analysis at the same time on one helper.
+        /// The shared analysisHelper runs once per posted sample; samples ending close together
+        /// are analysed one after the other on the UI thread.
         /// </summary>
         public void EndOfSample()
         {
@@ -136,8 +136,7 @@ namespace CommonMethodsLibrary
                 operationParameters, variableNamesAndValues, listVariableNamesAndValues);
 
             // Execute the analysis operations
-            var thread = new Thread(analysisHelper.ExecuteAnalysis);
-            thread.Start(tuple);
+            UiContext.Post(analysisHelper.ExecuteAnalysis, tuple);
 
             WeldMonitorStateStatic.WeldMonitorState.StatusMessage = "Sample completed";
         }
@@ -162,8 +161,7 @@ namespace CommonMethodsLibrary
                 operationParameters, variableNamesAndValues, listVariableNamesAndValues);
 
             // Execute the analysis operations
-            var thread = new Thread(analysisHelper.ExecuteAnalysis);
-            thread.Start(tuple);
+            UiContext.Post(analysisHelper.ExecuteAnalysis, tuple);
 
             WeldMonitorStateStatic.WeldMonitorState.StatusMessage = "Sample completed";
         }

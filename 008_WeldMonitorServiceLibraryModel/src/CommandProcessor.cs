@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using WeldMonitorCommonClasses.Model.WeldMonitorStateStatic;
 
 namespace WeldMonitorServiceLibrary.Model
 {

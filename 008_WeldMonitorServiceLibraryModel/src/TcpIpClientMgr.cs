@@ -3,7 +3,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using WeldMonitorCommonClasses.Model.WeldMonitorStateStatic;
+using static WeldMonitorCommonClasses.Model.WeldMonitorStateStatic;
 
 namespace WeldMonitorServiceLibrary.Model
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OperationsCommon.Model;
 using WeldMonitorCommonClasses.Model;
+using WeldMonitorAnalysis.Model;
 
 namespace Operations.Model
 {
@@ -42,7 +43,7 @@ namespace Operations.Model
                         // Results are written into the copies, so the input waveforms from
                         // upstream are left untouched.
                         float[] newData = DataVectors[i].Data;
-                        calcs.FillMaxData(DataVectors1[i].Data, ref newData, 0, DataVectors1[i].Data.Length, convolutionIntervalPts);
+                        calcs.FillMaxData(DataVectors1[i].Data, newData, 0, DataVectors1[i].Data.Length, convolutionIntervalPts);
                         DataVectors[i].Data = newData;
                     });
                 }

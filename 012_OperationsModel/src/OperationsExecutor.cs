@@ -31,9 +31,9 @@ namespace Operations.Model
         public Samplev1 Sample { get; set; }
         public Window DisplayWindow { get; set; }
         public GraphContainerViewModel Gcvm { get; set; }
-        public DisplayBinaryResult BinaryResultDisplay { get; set; }
-        public DisplayConstant ConstantsDisplay { get; set; }
-        public DisplayExecutionTime ExecutionTimeDisplay { get; set; }
+        public WeldMonitorCommonClasses.Views.DisplayBinaryResult BinaryResultDisplay { get; set; }
+        public WeldMonitorCommonClasses.Views.DisplayConstant ConstantsDisplay { get; set; }
+        public WeldMonitorCommonClasses.Views.DisplayExecutionTime ExecutionTimeDisplay { get; set; }
         public SerialPort ComPort { get; set; }
         public NetworkStream OutputNetworkStream { get; set; }
         public Dictionary<string, string> OperationParameters { get; set; }

@@ -1,4 +1,3 @@
-using Operations.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -6,9 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using VisualOperationsEditor.Views;
-using WeldMonitorCommonClasses.CommandMessages;
 using WeldMonitorCommonClasses.Model;
-using WeldMonitorCommonClasses.Utilities;
 using WeldMonitorCommonClasses.ViewModel;
 
 namespace VisualOperationsEditor.ViewModel

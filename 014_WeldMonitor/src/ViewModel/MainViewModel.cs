@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Threading;
+using CommonMethodsLibrary;
+using Operations.Model;
+using WeldMonitorServiceLibrary.Model;
 using System.Windows;
 using System.Windows.Input;
 using DataAcquisitionLayer.Model;
@@ -9,6 +13,8 @@ using WeldMonitor.Properties;
 using WeldMonitor.Views;
 using WeldMonitorCommonClasses.Model;
 using WeldMonitorCommonClasses.ViewModel;
+using WeldMonitorCommonClasses.Views;
+using VisualOperationsEditor.Views;
 using WeldMonitorDatabaseUpgrades;
 
 namespace WeldMonitor.ViewModel
@@ -23,6 +29,12 @@ namespace WeldMonitor.ViewModel
         public WeldMonitorHardwareInterface WeldMonitorHardwareInterface { get; } = new WeldMonitorHardwareInterface();
 
         private readonly IDataAcquisitionLayer dataAcquisitionLayer;
+
+        private readonly BusinessLogic businessLogic;
+
+        private readonly CommonMethods commonMethods;
+
+        private readonly Services services;
 
         public MainViewModel()
         {
@@ -43,10 +55,53 @@ namespace WeldMonitor.ViewModel
             dataAcquisitionLayer.DeviceOnlineStatusChanged += (s, e) => OnPropertyChanged("DeviceOnlineText");
             dataAcquisitionLayer.DataAcquisitionError += OnDataAcquisitionError;
 
+            WeldMonitorState.OperationsExecutor = new OperationsExecutor
+            {
+                SetSignal = dataAcquisitionLayer.Signal,
+                CalledFromService = WeldMonitorState.CalledFromService,
+            };
+
+            // The analysis adds a Graphs tab for its plots when it first runs.
+            WeldMonitorState.DataCollectionDisplayProcessor = new DataCollectionDisplayProcessor();
+
+            businessLogic = new BusinessLogic
+            {
+                WeldMonitorState = WeldMonitorState,
+                UiContext = SynchronizationContext.Current,
+            };
+            dataAcquisitionLayer.DataAcquisitionStarted += businessLogic.SampleDataAcquisitionStarted;
+            dataAcquisitionLayer.HeaderReceived += businessLogic.SampleHeaderReceived;
+            dataAcquisitionLayer.DataReceived += businessLogic.DataReceived;
+            dataAcquisitionLayer.EndOfSample += businessLogic.EndOfSample;
+            dataAcquisitionLayer.DataAcquisitionStopped += businessLogic.DataAcquisitionStopped;
+
+            commonMethods = new CommonMethods(businessLogic);
+
+            services = new Services
+            {
+                CommonMethods = commonMethods,
+                WebServicePort = Settings.Default.WebServicePort,
+                WebServiceEnabled = Settings.Default.WebServiceEnabled,
+                TcpIpServerPort = Settings.Default.TcpIpServerPort,
+                TcpIpServerEnabled = Settings.Default.TcpIpServerEnabled,
+                TcpIpClientAddress = Settings.Default.TcpIpClientAddress,
+                TcpIpClientPort = Settings.Default.TcpIpClientPort,
+                TcpIpClientEnabled = Settings.Default.TcpIpClientEnabled,
+            };
+            var serviceErrors = services.Start();
+            serviceErrors.AddRange(services.StartTcpIpClient());
+            if (serviceErrors.Count > 0)
+            {
+                MessageBox.Show(string.Join(Environment.NewLine, serviceErrors), "Remote control", MessageBoxButton.OK, MessageBoxImage.Warning);
+            }
+
             SetDeviceCommand = new RelayCommand(o => SetDevice(), o => !string.IsNullOrEmpty(SelectedDeviceName));
-            StartCommand = new RelayCommand(o => Start(), o => dataAcquisitionLayer.IsDeviceOnline && !WeldMonitorState.IsDataAcquisitionInProgress);
+            StartCommand = new RelayCommand(o => Start(), o => WeldMonitorState.CurrentOperations.OperationsLoaded && !WeldMonitorState.IsDataAcquisitionInProgress);
             StopCommand = new RelayCommand(o => Stop(), o => WeldMonitorState.IsDataAcquisitionInProgress);
             OptionsCommand = new RelayCommand(o => OpenOptions(), o => true);
+            LoadSaveOperationsCommand = new RelayCommand(o => new LoadSaveOperations { Owner = Application.Current.MainWindow }.ShowDialog(), o => true);
+            LoadOperationParametersCommand = new RelayCommand(o => new LoadOperationParameters { Owner = Application.Current.MainWindow }.ShowDialog(), o => true);
+            VisualEditorCommand = new RelayCommand(o => new VisualEditorWindow { Owner = Application.Current.MainWindow }.Show(), o => true);
         }
 
         /// <summary>
@@ -93,6 +148,9 @@ namespace WeldMonitor.ViewModel
         public ICommand StartCommand { get; }
         public ICommand StopCommand { get; }
         public ICommand OptionsCommand { get; }
+        public ICommand LoadSaveOperationsCommand { get; }
+        public ICommand LoadOperationParametersCommand { get; }
+        public ICommand VisualEditorCommand { get; }
 
         private void SetDevice()
         {
@@ -114,16 +172,18 @@ namespace WeldMonitor.ViewModel
             OnPropertyChanged("DeviceOnlineText");
         }
 
+        /// <summary>
+        /// The same path as the remote StartOperationSequence: acquisition when the analysis reads
+        /// data, else the analysis at once.
+        /// </summary>
         private void Start()
         {
-            WeldMonitorState.SettingsMenuIsEnabled = false;
-            WeldMonitorState.IsDataAcquisitionInProgress = true;
-            dataAcquisitionLayer.StartDataAcquisition();
+            commonMethods.StartOperationSequence();
         }
 
         private void Stop()
         {
-            dataAcquisitionLayer.StopDataAcquisition();
+            commonMethods.StopOperationSequence();
         }
 
         private WeldMonitorOptionsViewModel optionsViewModel;
@@ -151,8 +211,14 @@ namespace WeldMonitor.ViewModel
             WeldMonitorState.StatusMessage = "Data acquisition error";
         }
 
+        /// <summary>
+        /// The remote-control services stop first, so no command reaches the device layer after it
+        /// is disposed.
+        /// </summary>
         public void Dispose()
         {
+            services.StopTcpIpClient();
+            services.Stop();
             dataAcquisitionLayer.Dispose();
         }
 

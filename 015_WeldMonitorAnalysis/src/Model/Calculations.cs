@@ -6,7 +6,6 @@ using NLog;
 using System.IO;
 using System.Collections;
 using System.Windows.Media.Media3D;
-using WeldMonitorCommonClasses.Model.Common;
 using System.Windows;
 using SciChart.Data.Model;
 using System.Threading.Tasks;

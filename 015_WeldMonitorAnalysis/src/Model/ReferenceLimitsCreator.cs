@@ -2,7 +2,6 @@ using WeldMonitorCommonClasses.Model;
 using System;
 using SciChart.Charting.Model.DataSeries;
 using System.Collections.Generic;
-using WeldMonitorAnalysis.Helper;
 using System.Windows.Media;
 using System.Windows;
 

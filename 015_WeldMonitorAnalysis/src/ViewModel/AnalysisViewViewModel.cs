@@ -42,8 +42,8 @@ namespace WeldMonitorAnalysis.ViewModel
 		public bool FilterAllIsChecked { get; set; }
 		public Window Window { get; set; } // backward reference to window where this VM is bound
 
-		private WeldMonitorCommonClasses.ViewModel.FloatingFilterSliderViewModel ffsvm = new WeldMonitorCommonClasses.ViewModel.FloatingFilterSliderViewModel();
-		public WeldMonitorCommonClasses.ViewModel.FloatingFilterSliderViewModel FloatingFilterSliderVM
+		private FloatingFilterSliderViewModel ffsvm = new FloatingFilterSliderViewModel();
+		public FloatingFilterSliderViewModel FloatingFilterSliderVM
 		{
 			get { return ffsvm; }
 			set

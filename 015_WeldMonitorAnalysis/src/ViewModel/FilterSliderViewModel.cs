@@ -8,7 +8,7 @@ namespace WeldMonitorAnalysis.ViewModel
     /// <summary>
     /// Frequency slider state; UI changes re-run filtering, code changes only notify.
     /// </summary>
-    public class FilterSliderViewModel : INotifyPropertyChanged,IDisposable
+    public class FilterSliderViewModel : INotifyPropertyChanged,IDisposable, WeldMonitorCommonClasses.ViewModel.IFilterValueProvider
     {
         private double filterValue = 1;
         private bool disposed = false;

@@ -1,7 +1,8 @@
 using Syncfusion.UI.Xaml.Diagram;
 using System;
+using VisualOperationsEditor.Model;
 
-namespace OperationsCommon.ViewModel
+namespace VisualOperationsEditor.ViewModel
 {
     /// <summary>
     /// Diagram node for a symbol. Title and OutputLabel raise change notifications so bound views
@@ -19,6 +20,7 @@ namespace OperationsCommon.ViewModel
         /// Plain auto-property with no change notification, so bindings will not see later updates.
         /// </summary>
         public Guid SymbolGuid { get; set; }
+        public DiagramView DiagramView { get; set; }
         public string Title
         {
             get

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+using VisualOperationsEditor.Views;
+using WeldMonitorCommonClasses.ViewModel;
+
+namespace VisualOperationsEditor.ViewModel
+{
+    /// <summary>
+    /// Diagram symbol model for the Derivative block: the whole waveform or a StartTime to EndTime
+    /// range, edited in the DerivativeOptions dialog and stored under the keys Derivative reads.
+    /// </summary>
+    internal class DerivativeViewModel : ISymbolViewModel
+    {
+        public delegate Point GetPoint();
+        public GetPoint GetControlLocation { get; set; }
+
+        public bool UseAllWaveformData { get; set; } = true;
+        public double StartTime { get; set; }
+        public double EndTime { get; set; }
+
+        public DerivativeViewModel()
+        {
+            OptionsCommand = new RelayCommand(OptionsCommandExecute, obj => true);
+        }
+
+        public ICommand OptionsCommand { get; internal set; }
+
+        private void OptionsCommandExecute(object obj)
+        {
+            // The dialog opens just below the block.
+            Point p = GetControlLocation();
+            DerivativeOptions options = new DerivativeOptions();
+            DerivativeOptionsViewModel vm = (DerivativeOptionsViewModel)options.DataContext;
+            vm.UseAllWaveformData = UseAllWaveformData;
+            vm.StartTime.Text = StartTime.ToString();
+            vm.EndTime.Text = EndTime.ToString();
+            options.Left = p.X;
+            options.Top = p.Y;
+            options.ShowDialog();
+            if (!vm.Canceled)
+            {
+                UseAllWaveformData = vm.UseAllWaveformData;
+                StartTime = vm.StartTime.Value;
+                EndTime = vm.EndTime.Value;
+            }
+        }
+
+        public void LoadParameters(Dictionary<string, string> parameters)
+        {
+            try
+            {
+                UseAllWaveformData = Convert.ToBoolean(parameters["UseAllWaveformData"]);
+                StartTime = Convert.ToDouble(parameters["StartTime"]);
+                EndTime = Convert.ToDouble(parameters["EndTime"]);
+            }
+            catch
+            {
+                UseAllWaveformData = true;
+                StartTime = 0;
+                EndTime = 0;
+            }
+        }
+
+        public Dictionary<string, string> SaveParameters()
+        {
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add("UseAllWaveformData", UseAllWaveformData.ToString());
+            parameters.Add("StartTime", StartTime.ToString());
+            parameters.Add("EndTime", EndTime.ToString());
+            return parameters;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Windows;
+using System.Windows.Controls;
+using VisualOperationsEditor.ViewModel;
+
+namespace VisualOperationsEditor.Views
+{
+    /// <summary>
+    /// Interaction logic for SendSerialMessage.xaml
+    /// </summary>
+    public partial class SendSerialMessage : UserControl
+    {
+        public SendSerialMessage()
+        {
+            // The XAML sets the SendSerialMessageViewModel, whose options dialog opens at GetLocation.
+            InitializeComponent();
+            (this.DataContext as SendSerialMessageViewModel).GetControlLocation = new SendSerialMessageViewModel.GetPoint(GetLocation);
+        }
+
+        /// <summary>
+        /// Returns the screen point just below the bottom left corner of the control, in device-independent units.
+        /// </summary>
+        public Point GetLocation()
+        {
+            Point startPoint = PointToScreen(new Point(0.0, 0.0));
+            PresentationSource source = PresentationSource.FromVisual(this);
+            Point iP = source.CompositionTarget.TransformFromDevice.Transform(startPoint);
+            iP.Y += ActualHeight;
+            return iP;
+        }
+    }
+}
