@@ -77,8 +77,8 @@ namespace CommonMethodsLibrary
         }
 
         /// <summary>
-        /// Entry point for SynchronizationContext.Post, which passes a single object. Any argument other than the
-        /// three-dictionary tuple leaves tuple null and throws on the next line.
+        /// Entry point for SynchronizationContext.Post, which passes a single object. Any argument
+        /// other than the three-dictionary tuple leaves tuple null and throws on the next line.
         /// </summary>
         public void ExecuteAnalysis(
             object obj)
@@ -399,6 +399,24 @@ namespace CommonMethodsLibrary
             }
         }
 
+        private void CloseOutputs(bool usesSerialPort, bool usesSocket)
+        {
+            // Close serial port if it is open
+            if (usesSerialPort)
+            {
+                WeldMonitorStateStatic.WeldMonitorState.CurrentSerialPort?.Close();
+                WeldMonitorStateStatic.WeldMonitorState.CurrentSerialPort = null;
+            }
+
+            // Close socket if it is open
+            if (usesSocket)
+            {
+                WeldMonitorStateStatic.WeldMonitorState.OutputNetworkStream?.Close();
+                WeldMonitorStateStatic.WeldMonitorState.OutputTcpClient?.Close();
+                WeldMonitorStateStatic.WeldMonitorState.OutputTcpClient = null;
+            }
+        }
+
         /// <summary>
         /// Runs on the UI thread, where BusinessLogic posts it, so the windows created here belong
         /// to the main UI thread's dispatcher.
@@ -543,27 +561,21 @@ namespace CommonMethodsLibrary
                 operationsExecutor.BinaryResultDisplay = WeldMonitorStateStatic.WeldMonitorState.BinaryResultsWindow as WeldMonitorCommonClasses.Views.DisplayBinaryResult;
                 operationsExecutor.ConstantsDisplay = WeldMonitorStateStatic.WeldMonitorState.ConstantsWindow as WeldMonitorCommonClasses.Views.DisplayConstant;
                 operationsExecutor.ExecutionTimeDisplay = WeldMonitorStateStatic.WeldMonitorState.DisplayExecutionTimeWindow as WeldMonitorCommonClasses.Views.DisplayExecutionTime;
+                // Execute returns while the operations still run, so the serial port and socket they
+                // write to are closed once all of them have completed.
+                EventHandler closeOutputs = null;
+                closeOutputs = (sender, e) =>
+                {
+                    operationsExecutor.OperationsCompleted -= closeOutputs;
+                    CloseOutputs(usesSerialPort, usesSocket);
+                };
+                operationsExecutor.OperationsCompleted += closeOutputs;
                 operationsExecutor.Execute(WeldMonitorStateStatic.WeldMonitorState.CurrentOperations.OperationList);
             }
             catch (Exception ex)
             {
                 logger.Error("Exception executing operations");
                 logger.Error(ex);
-            }
-
-            // Close serial port if it is open
-            if (usesSerialPort)
-            {
-                WeldMonitorStateStatic.WeldMonitorState.CurrentSerialPort?.Close();
-                WeldMonitorStateStatic.WeldMonitorState.CurrentSerialPort = null;
-            }
-
-            // Close socket if it is open
-            if (usesSocket)
-            {
-                WeldMonitorStateStatic.WeldMonitorState.OutputNetworkStream?.Close();
-                WeldMonitorStateStatic.WeldMonitorState.OutputTcpClient?.Close();
-                WeldMonitorStateStatic.WeldMonitorState.OutputTcpClient = null;
             }
 
             // Display the results

@@ -41,6 +41,11 @@ namespace Operations.Model
         public Dictionary<string, string> VariableValues { get; set; }
 
         /// <summary>
+        /// Raised on the waiting thread once every operation started by Execute has completed.
+        /// </summary>
+        public event EventHandler OperationsCompleted;
+
+        /// <summary>
         /// True when the diagram contains an operation that acquires data.
         /// </summary>
         private bool performsDataAcquisition = false;
@@ -250,6 +255,7 @@ namespace Operations.Model
                     MessageBox.Show(Application.Current.MainWindow, "Execution Completed");
                 }));
             }
+            OperationsCompleted?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Input;
 using WeldMonitorCommonClasses.ViewModel;
 
@@ -29,14 +30,28 @@ namespace VisualOperationsEditor.ViewModel
     /// <summary>
     /// The serial port settings edited by the ConfigureSerialPort control.
     /// </summary>
-    internal class ConfigureSerialPortViewModel
+    internal class ConfigureSerialPortViewModel : INotifyPropertyChanged
     {
-        public string SerialPortName { get; set; }
-        public int SerialPortBaudRate { get; set; }
-        public string SerialPortParity { get; set; }
-        public int SerialPortDataBits { get; set; }
-        public int SerialPortStopBits { get; set; }
-        public string SerialPortHandshake { get; set; }
-        public string SerialPortRTSEnable { get; set; }
+        private string serialPortName;
+        public string SerialPortName { get { return serialPortName; } set { serialPortName = value; OnPropertyChanged("SerialPortName"); } }
+        private int serialPortBaudRate;
+        public int SerialPortBaudRate { get { return serialPortBaudRate; } set { serialPortBaudRate = value; OnPropertyChanged("SerialPortBaudRate"); } }
+        private string serialPortParity;
+        public string SerialPortParity { get { return serialPortParity; } set { serialPortParity = value; OnPropertyChanged("SerialPortParity"); } }
+        private int serialPortDataBits;
+        public int SerialPortDataBits { get { return serialPortDataBits; } set { serialPortDataBits = value; OnPropertyChanged("SerialPortDataBits"); } }
+        private int serialPortStopBits;
+        public int SerialPortStopBits { get { return serialPortStopBits; } set { serialPortStopBits = value; OnPropertyChanged("SerialPortStopBits"); } }
+        private string serialPortHandshake;
+        public string SerialPortHandshake { get { return serialPortHandshake; } set { serialPortHandshake = value; OnPropertyChanged("SerialPortHandshake"); } }
+        private string serialPortRTSEnable;
+        public string SerialPortRTSEnable { get { return serialPortRTSEnable; } set { serialPortRTSEnable = value; OnPropertyChanged("SerialPortRTSEnable"); } }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Input;
 using WeldMonitorCommonClasses.ViewModel;
 
@@ -29,9 +30,18 @@ namespace VisualOperationsEditor.ViewModel
     /// <summary>
     /// The address and port edited by the ConfigureSocket control.
     /// </summary>
-    internal class ConfigureSocketViewModel
+    internal class ConfigureSocketViewModel : INotifyPropertyChanged
     {
-        public string IpAddressString { get; set; }
-        public string IpPortString { get; set; }
+        private string ipAddressString;
+        public string IpAddressString { get { return ipAddressString; } set { ipAddressString = value; OnPropertyChanged("IpAddressString"); } }
+        private string ipPortString;
+        public string IpPortString { get { return ipPortString; } set { ipPortString = value; OnPropertyChanged("IpPortString"); } }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
     }
 }
