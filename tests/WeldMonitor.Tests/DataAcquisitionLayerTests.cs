@@ -94,23 +94,27 @@ namespace WeldMonitor.Tests
             }
         }
 
+        // mDNS is shared by every process on the machine: the names are this run's own.
+        static readonly string Laser01 = "Laser01-" + System.Diagnostics.Process.GetCurrentProcess().Id;
+        static readonly string Laser02 = "Laser02-" + System.Diagnostics.Process.GetCurrentProcess().Id;
+
         [Fact]
         public void J05_ListsTheDeviceAnnouncedByMdnsAndPicksIt()
         {
             using (var data = new DeviceSimulator(0))
             using (var messages = new DeviceSimulator(0))
-            using (new MdnsTestResponder("_ipgos._tcp.local", "Laser01", 22, "probe-port=" + data.Port))
-            using (new MdnsTestResponder("_ipglaser._tcp.local", "Laser01", 22, "msg_port=" + messages.Port, "username=laser"))
+            using (new MdnsTestResponder("_ipgos._tcp.local", Laser01, 22, "probe-port=" + data.Port))
+            using (new MdnsTestResponder("_ipglaser._tcp.local", Laser01, 22, "msg_port=" + messages.Port, "username=laser"))
             using (var dal = new DataAcquisitionLayer.Model.DataAcquisitionLayer())
             {
                 var listed = new ManualResetEventSlim();
-                dal.DeviceNameListChanged += (s, e) => { if (dal.AvailableDeviceNames.Contains("Laser01")) listed.Set(); };
+                dal.DeviceNameListChanged += (s, e) => { if (dal.AvailableDeviceNames.Contains(Laser01)) listed.Set(); };
 
                 Assert.True(listed.Wait(TimeSpan.FromSeconds(15)));
                 Assert.Equal("Other", dal.AvailableDeviceNames.Last());
 
-                dal.SetDevice("Laser01");
-                Assert.Equal("Laser01", dal.DeviceId);
+                dal.SetDevice(Laser01);
+                Assert.Equal(Laser01, dal.DeviceId);
                 Assert.True(dal.IsDeviceOnline);
             }
         }
@@ -118,12 +122,12 @@ namespace WeldMonitor.Tests
         [Fact]
         public void J05_MergedDeviceInfoKeepsTheTxtValuesOfBothServices()
         {
-            using (new MdnsTestResponder("_ipgos._tcp.local", "Laser02", 22, "probe-port=5000", "KEY1=a", "KEY2=b"))
-            using (new MdnsTestResponder("_ipglaser._tcp.local", "Laser02", 22, "msg_port=5001", "cmd_port=5002", "username=laser", "key1=c"))
+            using (new MdnsTestResponder("_ipgos._tcp.local", Laser02, 22, "probe-port=5000", "KEY1=a", "KEY2=b"))
+            using (new MdnsTestResponder("_ipglaser._tcp.local", Laser02, 22, "msg_port=5001", "cmd_port=5002", "username=laser", "key1=c"))
             {
                 var devices = new EVRARIAZeroConfDevices();
                 devices.ReadZeroConfData();
-                var info = devices.GetDeviceInfo("Laser02");
+                var info = devices.GetDeviceInfo(Laser02);
 
                 Assert.Equal(new[] { "127.0.0.1", "5000", "a\nb\n", "127.0.0.1", "5001", "5002", "laser", "c\n" },
                     new[] { info.IpAddressString, info.IpPortString, info.RsaKey, info.MessageIpAddress, info.MessageIpPort,

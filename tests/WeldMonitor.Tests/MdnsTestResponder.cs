@@ -1,7 +1,6 @@
 // Test-only mDNS responder (RFC 6762/6763) for one service instance on 127.0.0.1: it listens on
 // 224.0.0.251:5353 and answers a PTR (or ANY) query for its service type with PTR, plus SRV, TXT
-// and A (127.0.0.1) as additional records. A query from port 5353 is answered by multicast, one
-// from another port (legacy unicast) straight to the sender. Names in answers are compressed.
+// and A (127.0.0.1) as additional records, by multicast. Names in answers are compressed.
 // Needs the multicast route on loopback: ip route add 224.0.0.0/4 dev lo src 127.0.0.1
 using System;
 using System.Collections.Generic;
@@ -19,7 +18,6 @@ sealed class MdnsTestResponder : IDisposable
     readonly Socket socket;
     readonly Thread thread;
     volatile bool stopping;
-    public int QueriesAnswered;
 
     /// <param name="serviceType">e.g. "_ipgos._tcp.local"</param>
     /// <param name="txt">TXT strings, e.g. "probe-port=5000"</param>
@@ -49,40 +47,28 @@ sealed class MdnsTestResponder : IDisposable
             int length;
             try { length = socket.ReceiveFrom(buffer, ref from); }
             catch (SocketException) { continue; }   // receive timeout
-            var sender = (IPEndPoint)from;
             if (length < 12 || (buffer[2] & 0x80) != 0) continue;   // responses are not for us
             int pos = 12;
             int questions = buffer[4] << 8 | buffer[5];
             for (int i = 0; i < questions; i++)
             {
-                int start = pos;
                 string name = ReadName(buffer, ref pos);
                 int type = buffer[pos] << 8 | buffer[pos + 1];
                 pos += 4;
                 if ((type == 12 || type == 255) && string.Equals(name, serviceType, StringComparison.OrdinalIgnoreCase))
                 {
-                    bool legacy = sender.Port != 5353;
-                    var reply = Response(legacy ? (buffer[0] << 8 | buffer[1]) : 0, legacy ? Slice(buffer, start, pos) : null);
-                    socket.SendTo(reply, legacy ? sender : new IPEndPoint(Group, 5353));
-                    Interlocked.Increment(ref QueriesAnswered);
+                    socket.SendTo(Response(), new IPEndPoint(Group, 5353));
                     break;
                 }
             }
         }
     }
 
-    /// <summary>Sends the records unasked, as a device does when it comes up.</summary>
-    public void Announce()
-    {
-        socket.SendTo(Response(0, null), new IPEndPoint(Group, 5353));
-    }
-
-    byte[] Response(int id, byte[] question)
+    byte[] Response()
     {
         var m = new List<byte>();
         var names = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-        U16(m, id); U16(m, 0x8400); U16(m, question == null ? 0 : 1); U16(m, 1); U16(m, 0); U16(m, 3);
-        if (question != null) m.AddRange(question);
+        U16(m, 0); U16(m, 0x8400); U16(m, 0); U16(m, 1); U16(m, 0); U16(m, 3);
         // PTR
         Name(m, names, serviceType); U16(m, 12); U16(m, 1); U32(m, 4500);
         int lengthAt = m.Count; U16(m, 0); Name(m, names, instanceName); SetLength(m, lengthAt);
@@ -136,7 +122,6 @@ sealed class MdnsTestResponder : IDisposable
         return string.Join(".", labels);
     }
 
-    static byte[] Slice(byte[] m, int from, int to) { var s = new byte[to - from]; Array.Copy(m, from, s, 0, s.Length); return s; }
     static void U16(List<byte> m, int v) { m.Add((byte)(v >> 8)); m.Add((byte)v); }
     static void U32(List<byte> m, uint v) { U16(m, (int)(v >> 16)); U16(m, (int)(v & 0xFFFF)); }
     static void SetLength(List<byte> m, int at) { int n = m.Count - at - 2; m[at] = (byte)(n >> 8); m[at + 1] = (byte)n; }

@@ -20,7 +20,7 @@ namespace WeldMonitor.Tests
         [Fact]
         public void J18_TcpCommandsSetAndClearOperationParameters()
         {
-            int port = FreePort();
+            int port = DeviceSimulator.FreePort();
             var services = new Services { CommonMethods = new CommonMethods(new BusinessLogic()), TcpIpServerEnabled = true, TcpIpServerPort = port };
             services.Start();
             try
@@ -48,7 +48,7 @@ namespace WeldMonitor.Tests
         [Fact]
         public void AMalformedCommandDropsTheClientAndTheServerServesTheNext()
         {
-            int port = FreePort();
+            int port = DeviceSimulator.FreePort();
             var services = new Services { CommonMethods = new CommonMethods(new BusinessLogic()), TcpIpServerEnabled = true, TcpIpServerPort = port };
             services.Start();
             try
@@ -78,15 +78,6 @@ namespace WeldMonitor.Tests
             int count = stream.Read(reply, 0, reply.Length);
             return Encoding.ASCII.GetString(reply, 0, count);
         }
-
-        internal static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
     }
 
     // Services.Start opens the device-status web service on its fixed port 41234 through a
@@ -114,7 +105,7 @@ namespace WeldMonitor.Tests
         public void J19_DeviceStatusServiceAnswersWhatInstrumentationHolds()
         {
             StaticCallbacks.CommonMethods = new CommonMethods(new BusinessLogic());
-            var address = "http://127.0.0.1:" + RemoteControlTcpTests.FreePort() + "/weldmonitor";
+            var address = "http://127.0.0.1:" + DeviceSimulator.FreePort() + "/weldmonitor";
             var host = new ServiceHost(typeof(DeviceOnlineOfflineService), new Uri(address));
             host.Open();
             var factory = new ChannelFactory<IDeviceOnlineOfflineService>(new BasicHttpBinding(), address);
