@@ -50,10 +50,10 @@ namespace CommonMethodsLibrary
         }
 
         /// <summary>
-        /// Runs the current operations: an analysis that reads data starts acquisition with the
-        /// reading operation's settings, and each end of sample then runs it; any other runs at
-        /// once. False when no operations are loaded, or when the analysis reads data and the
-        /// device is not online.
+        /// Runs the current operations: an analysis that reads data sets the device its reading
+        /// operation names (unless it is set already) and starts acquisition with that operation's
+        /// settings, and each end of sample then runs it; any other runs at once. False when no
+        /// operations are loaded, or when the analysis reads data and its device is not online.
         /// </summary>
         public bool StartOperationSequence()
         {
@@ -65,29 +65,61 @@ namespace CommonMethodsLibrary
 
             if (analysisHelper.RequiresDataAcquisition(state.CurrentOperations.OperationList))
             {
-                var dataAcquisitionLayer = DataAcquisitionLayerStatic.DataAcquisitionLayer;
-                if (!dataAcquisitionLayer.IsDeviceOnline)
-                {
-                    return false;
-                }
-                // The operation that reads the data holds the acquisition settings; the weld
-                // duration from an operation parameter is read by BusinessLogic at each sample.
+                // The operation that reads the data names the device and holds the acquisition
+                // settings; the weld duration from an operation parameter is read by BusinessLogic
+                // at each sample.
                 var dataOperation = state.CurrentOperations.OperationList.First(o => o.OperationName == "ReadData" || o.OperationName == "GetDataExtended");
+                string deviceName, ipAddress, ipPort;
+                DataAcquisitionParameters dataAcquisitionParameters;
                 if (dataOperation.OperationName == "ReadData")
                 {
                     var readData = new ReadData();
                     readData.LoadParameters(dataOperation.Parameters);
                     state.WeldDurationFromOperationParameter = readData.WeldDurationFromOperationParameter;
                     state.WeldDurationParameterId = readData.WeldDurationParameterId;
-                    dataAcquisitionLayer.DataAcquisitionParameters = readData.DataAcquisitionParameters;
+                    deviceName = readData.DeviceName;
+                    ipAddress = readData.IpAddress;
+                    ipPort = readData.IpPort;
+                    dataAcquisitionParameters = readData.DataAcquisitionParameters;
                 }
                 else
                 {
                     var getDataExtended = new GetDataExtended();
                     getDataExtended.LoadParameters(dataOperation.Parameters);
                     state.WeldDurationFromOperationParameter = false;
-                    dataAcquisitionLayer.DataAcquisitionParameters = getDataExtended.DataAcquisitionParameters;
+                    deviceName = getDataExtended.DeviceName;
+                    ipAddress = getDataExtended.IpAddress;
+                    ipPort = getDataExtended.IpPort;
+                    dataAcquisitionParameters = getDataExtended.DataAcquisitionParameters;
                 }
+
+                var dataAcquisitionLayer = DataAcquisitionLayerStatic.DataAcquisitionLayer;
+                bool deviceIsSet = deviceName == "Other"
+                    ? dataAcquisitionLayer.DeviceId == deviceName && dataAcquisitionLayer.AreDeviceSettingsEqual(deviceName, ipAddress, ipPort)
+                    : dataAcquisitionLayer.DeviceId == deviceName;
+                if (!string.IsNullOrEmpty(deviceName) && !deviceIsSet)
+                {
+                    try
+                    {
+                        if (deviceName == "Other")
+                        {
+                            dataAcquisitionLayer.SetDevice(deviceName, ipAddress, ipPort);
+                        }
+                        else
+                        {
+                            dataAcquisitionLayer.SetDevice(deviceName);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        return false;
+                    }
+                }
+                if (!dataAcquisitionLayer.IsDeviceOnline)
+                {
+                    return false;
+                }
+                dataAcquisitionLayer.DataAcquisitionParameters = dataAcquisitionParameters;
                 state.SettingsMenuIsEnabled = false;
                 state.IsDataAcquisitionInProgress = true;
                 dataAcquisitionLayer.StartDataAcquisition();

@@ -42,14 +42,21 @@ namespace VisualOperationsEditor.ViewModel
             }
         }
 
-        public string IpAddress { get; set; } = "";
-        public string IpPort { get; set; } = "";
-        public float WeldDuration { get; set; }
-        public float DataRate { get; set; }
+        private string ipAddress = "";
+        public string IpAddress { get { return ipAddress; } set { ipAddress = value; OnPropertyChanged("IpAddress"); } }
+        private string ipPort = "";
+        public string IpPort { get { return ipPort; } set { ipPort = value; OnPropertyChanged("IpPort"); } }
+        private float weldDuration;
+        public float WeldDuration { get { return weldDuration; } set { weldDuration = value; OnPropertyChanged("WeldDuration"); } }
+        private float dataRate;
+        public float DataRate { get { return dataRate; } set { dataRate = value; OnPropertyChanged("DataRate"); } }
         public List<string> TriggerTypeList { get; set; } = new List<string> { "Manual", "Continuous", "TimingIRQ", "GPIO_0_IRQ", "GPIO_1_IRQ" };
-        public string TriggerType { get; set; } = "GPIO_0_IRQ";
-        public uint NumberOfSamples { get; set; } = 1;
-        public uint DataPointInterval { get; set; } = 1;
+        private string triggerType = "GPIO_0_IRQ";
+        public string TriggerType { get { return triggerType; } set { triggerType = value; OnPropertyChanged("TriggerType"); } }
+        private uint numberOfSamples = 1;
+        public uint NumberOfSamples { get { return numberOfSamples; } set { numberOfSamples = value; OnPropertyChanged("NumberOfSamples"); } }
+        private uint dataPointInterval = 1;
+        public uint DataPointInterval { get { return dataPointInterval; } set { dataPointInterval = value; OnPropertyChanged("DataPointInterval"); } }
 
         public ObservableCollection<ProbeIDClass> ProbeName { get; set; } = new ObservableCollection<ProbeIDClass>();
         public ProbeIDClass SelectedProbe { get; set; }

@@ -15,9 +15,12 @@ namespace VisualOperationsEditor.ViewModel
         public event EventHandler CloseWindow;
         public bool Canceled { get; set; } = true;
 
-        public bool SpecifyAtRuntime { get; set; } = false;
-        public bool ReadFromOperationParameter { get; set; } = false;
-        public string OperationParameterKey { get; set; } = "";
+        private bool specifyAtRuntime = false;
+        public bool SpecifyAtRuntime { get { return specifyAtRuntime; } set { specifyAtRuntime = value; OnPropertyChanged("SpecifyAtRuntime"); } }
+        private bool readFromOperationParameter = false;
+        public bool ReadFromOperationParameter { get { return readFromOperationParameter; } set { readFromOperationParameter = value; OnPropertyChanged("ReadFromOperationParameter"); } }
+        private string operationParameterKey = "";
+        public string OperationParameterKey { get { return operationParameterKey; } set { operationParameterKey = value; OnPropertyChanged("OperationParameterKey"); } }
 
         public LoadWaveformOptionsViewModel()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Input;
 using WeldMonitorCommonClasses.ViewModel;
 
@@ -8,13 +9,15 @@ namespace VisualOperationsEditor.ViewModel
     /// Model for the plot options dialog: the title of the plot and its place among the plots.
     /// Canceled stays true unless Save runs.
     /// </summary>
-    internal class PlotWaveformOptionsViewModel
+    internal class PlotWaveformOptionsViewModel : INotifyPropertyChanged
     {
         public event EventHandler CloseWindow;
         public bool Canceled { get; set; } = true;
 
-        public string PlotTitle { get; set; } = "";
-        public int PlotOrder { get; set; } = 1;
+        private string plotTitle = "";
+        public string PlotTitle { get { return plotTitle; } set { plotTitle = value; OnPropertyChanged("PlotTitle"); } }
+        private int plotOrder = 1;
+        public int PlotOrder { get { return plotOrder; } set { plotOrder = value; OnPropertyChanged("PlotOrder"); } }
 
         public PlotWaveformOptionsViewModel()
         {
@@ -24,5 +27,12 @@ namespace VisualOperationsEditor.ViewModel
 
         public ICommand SaveCommand { get; internal set; }
         public ICommand CancelCommand { get; internal set; }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
     }
 }

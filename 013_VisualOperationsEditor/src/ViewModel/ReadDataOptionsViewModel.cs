@@ -9,9 +9,12 @@ namespace VisualOperationsEditor.ViewModel
     /// </summary>
     internal class ReadDataOptionsViewModel : GetDataExtendedOptionsViewModel
     {
-        public bool FixedWeldDuration { get; set; } = true;
-        public bool WeldDurationFromOperationParameter { get; set; } = false;
-        public string WeldDurationParameterId { get; set; } = "";
+        private bool fixedWeldDuration = true;
+        public bool FixedWeldDuration { get { return fixedWeldDuration; } set { fixedWeldDuration = value; OnPropertyChanged("FixedWeldDuration"); } }
+        private bool weldDurationFromOperationParameter = false;
+        public bool WeldDurationFromOperationParameter { get { return weldDurationFromOperationParameter; } set { weldDurationFromOperationParameter = value; OnPropertyChanged("WeldDurationFromOperationParameter"); } }
+        private string weldDurationParameterId = "";
+        public string WeldDurationParameterId { get { return weldDurationParameterId; } set { weldDurationParameterId = value; OnPropertyChanged("WeldDurationParameterId"); } }
 
         public ReadDataOptionsViewModel()
         {

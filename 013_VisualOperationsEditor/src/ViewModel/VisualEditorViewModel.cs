@@ -26,6 +26,12 @@ namespace VisualOperationsEditor.ViewModel
     {
         private readonly VisualEditorOperationsExecutor executor = new VisualEditorOperationsExecutor();
 
+        /// <summary>
+        /// The loaded operation of each node: a block whose view holds no view model keeps its
+        /// parameters and label from here when the diagram is saved.
+        /// </summary>
+        private readonly Dictionary<Guid, OperationDiagramData> loaded = new Dictionary<Guid, OperationDiagramData>();
+
         public List<SymbolNodeViewModel> SymbolList { get; } = new Symbols().SymbolList;
         public SymbolNodeViewModel SelectedSymbol { get; set; }
         public NodeCollection Nodes { get; } = new NodeCollection();
@@ -107,6 +113,7 @@ namespace VisualOperationsEditor.ViewModel
             node.Ports = ports;
             if (saved != null)
             {
+                loaded[node.SymbolGuid] = saved;
                 SymbolViewModel(node)?.LoadParameters(saved.Parameters);
             }
             Nodes.Add(node);
@@ -119,6 +126,7 @@ namespace VisualOperationsEditor.ViewModel
 
         private void Clear()
         {
+            loaded.Clear();
             Connectors.Clear();
             Nodes.Clear();
         }
@@ -196,7 +204,8 @@ namespace VisualOperationsEditor.ViewModel
                 {
                     OperationName = (string)node.ID, OperationGuid = node.SymbolGuid, OffsetX = node.OffsetX, OffsetY = node.OffsetY,
                     OwnedPorts = (node.Ports as PortCollection).OfType<CustomPortViewModel>().Select(p => new OwnedConnectorPort { PortGuid = Guid.Parse(p.ID.ToString()), PortName = p.PortName }).ToList(),
-                    Parameters = SymbolViewModel(node)?.SaveParameters() ?? new Dictionary<string, string>()
+                    Parameters = SymbolViewModel(node)?.SaveParameters() ?? (loaded.ContainsKey(node.SymbolGuid) ? loaded[node.SymbolGuid].Parameters : new Dictionary<string, string>()),
+                    OperationLabel = loaded.ContainsKey(node.SymbolGuid) ? loaded[node.SymbolGuid].OperationLabel : null
                 });
             }
             List<SavedConnector> savedConnectors = new List<SavedConnector>();
@@ -216,6 +225,10 @@ namespace VisualOperationsEditor.ViewModel
             CurrentOperations.SavedConnectors = savedConnectors;
             CurrentOperations.SavedGroups = CurrentOperations.SavedGroups ?? new List<SavedGroup>();
             CurrentOperations.SaveOperations(operationsId);
+            // The saved diagram is now the analysis to run, as after a load.
+            CurrentOperations.OperationsLoaded = true;
+            VariableRepository.FindVariables(operations);
+            WaveformPropertyRepository.FindWaveformPropertyOperations(operations);
             OnPropertyChanged("Title");
         }
 

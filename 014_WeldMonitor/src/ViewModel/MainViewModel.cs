@@ -101,7 +101,7 @@ namespace WeldMonitor.ViewModel
             OptionsCommand = new RelayCommand(o => OpenOptions(), o => true);
             LoadSaveOperationsCommand = new RelayCommand(o => new LoadSaveOperations { Owner = Application.Current.MainWindow }.ShowDialog(), o => true);
             LoadOperationParametersCommand = new RelayCommand(o => new LoadOperationParameters { Owner = Application.Current.MainWindow }.ShowDialog(), o => true);
-            VisualEditorCommand = new RelayCommand(o => new VisualEditorWindow { Owner = Application.Current.MainWindow }.Show(), o => true);
+            VisualEditorCommand = new RelayCommand(o => new VisualEditorWindow { Owner = Application.Current.MainWindow }.ShowDialog(), o => true);
         }
 
         /// <summary>
@@ -178,7 +178,10 @@ namespace WeldMonitor.ViewModel
         /// </summary>
         private void Start()
         {
-            commonMethods.StartOperationSequence();
+            if (!commonMethods.StartOperationSequence())
+            {
+                WeldMonitorState.StatusMessage = "Not started: no operations loaded, or the device is not online";
+            }
         }
 
         private void Stop()

@@ -44,7 +44,15 @@ namespace WeldMonitorCommonClasses.ViewModel
         public System.Windows.Input.ICommand OKButtonClick { get; internal set; }
         private void OKButtonClickExecute(object obj)
         {
-            OperationParameterRepository.LoadOperationParameters(FileName);
+            try
+            {
+                OperationParameterRepository.LoadOperationParameters(FileName);
+            }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show(ex.Message, "Load operation parameters");
+                return;
+            }
             CloseWindow(this, EventArgs.Empty);
         }
 
