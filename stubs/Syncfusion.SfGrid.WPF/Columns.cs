@@ -127,30 +127,6 @@ namespace Syncfusion.UI.Xaml.Grid
         }
     }
 
-    public class GridComboBoxColumn : GridColumn
-    {
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
-            "ItemsSource", typeof(IEnumerable), typeof(GridComboBoxColumn));
-
-        public IEnumerable ItemsSource
-        {
-            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
-            set { SetValue(ItemsSourceProperty, value); }
-        }
-
-        internal override string CellType { get { return "ComboBox"; } }
-
-        protected override FrameworkElement CreateEditor()
-        {
-            ComboBox comboBox = new ComboBox { ItemsSource = ItemsSource };
-            if (Binding != null)
-            {
-                comboBox.SetBinding(ComboBox.SelectedItemProperty, Binding);
-            }
-            return comboBox;
-        }
-    }
-
     public class GridTemplateColumn : GridColumn
     {
         public static readonly DependencyProperty CellTemplateProperty = DependencyProperty.Register(

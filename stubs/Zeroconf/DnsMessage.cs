@@ -15,7 +15,6 @@ namespace Zeroconf
         public int Type;
         public uint Ttl;
         public string Target;        // PTR: instance name; SRV: host name
-        public int Port;             // SRV
         public IPAddress Address;    // A
         public List<string> Text;    // TXT strings
     }
@@ -75,8 +74,7 @@ namespace Zeroconf
                         record.Target = ReadName(m, ref data);
                         break;
                     case TypeSrv:
-                        record.Port = UInt16(m, data + 4);
-                        data += 6;
+                        data += 6;   // priority, weight, port
                         record.Target = ReadName(m, ref data);
                         break;
                     case TypeTxt:

@@ -1,7 +1,7 @@
 // Stand-in for the Zeroconf NuGet package's resolver API (ZeroconfResolver.ResolveAsync, IZeroconfHost,
 // IService), written for this project from what 005 EVRARIAZeroConfDevices calls. It browses DNS-SD
 // over mDNS: one PTR query for the service type to 224.0.0.251:5353, then every response heard on
-// that multicast group during the scan time is read (PTR -> instance, SRV -> host name and port,
+// that multicast group during the scan time is read (PTR -> instance, SRV -> host name,
 // TXT -> properties, A -> IPv4 address). IPv4 only; the query leaves by the route for 224.0.0.251.
 using System;
 using System.Collections.Generic;
@@ -25,7 +25,6 @@ namespace Zeroconf
 
     public interface IService
     {
-        int Port { get; }
         /// <summary>One dictionary per TXT record ("key=value" strings; keys compared ignoring case).</summary>
         IReadOnlyList<IReadOnlyDictionary<string, string>> Properties { get; }
     }
@@ -124,7 +123,7 @@ namespace Zeroconf
                     IPAddress = address?.ToString(),
                     Services = new Dictionary<string, IService>
                     {
-                        { protocol, new Service { Port = srv?.Port ?? 0, Properties = properties } }
+                        { protocol, new Service { Properties = properties } }
                     }
                 });
             }
@@ -161,7 +160,6 @@ namespace Zeroconf
 
         class Service : IService
         {
-            public int Port { get; set; }
             public IReadOnlyList<IReadOnlyDictionary<string, string>> Properties { get; set; }
         }
     }
