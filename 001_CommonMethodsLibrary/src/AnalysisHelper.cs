@@ -91,8 +91,7 @@ namespace CommonMethodsLibrary
         }
 
         /// <summary>
-        /// Needs at least two screens, because screens[1] is read without a bound check. With a
-        /// single monitor this throws IndexOutOfRangeException.
+        /// Places the results window on the second screen when there is one, else on the only one.
         /// </summary>
         private void CreateResultsWindow(
             Screen[] screens)
@@ -100,8 +99,9 @@ namespace CommonMethodsLibrary
             WeldMonitorStateStatic.WeldMonitorState.ResultsWindow = new Window();
             WeldMonitorStateStatic.WeldMonitorState.ResultsWindow.WindowStartupLocation = WindowStartupLocation.Manual;
 
-            WeldMonitorStateStatic.WeldMonitorState.ResultsWindow.Left = screens[1].Bounds.Left;
-            WeldMonitorStateStatic.WeldMonitorState.ResultsWindow.Top = screens[1].Bounds.Top;
+            Screen screen = screens.Length > 1 ? screens[1] : screens[0];
+            WeldMonitorStateStatic.WeldMonitorState.ResultsWindow.Left = screen.Bounds.Left;
+            WeldMonitorStateStatic.WeldMonitorState.ResultsWindow.Top = screen.Bounds.Top;
             
             WeldMonitorStateStatic.WeldMonitorState.ResultsWindow.Closed += ResultsWindow_Closed;
             WeldMonitorStateStatic.WeldMonitorState.ResultsWindow.Loaded += ResultsWindow_Loaded;

@@ -48,11 +48,11 @@ namespace Operations.Model
                         // at 10000 Hz gives index 5000. Convert.ToInt32 rounds to the nearest
                         // integer, with halves going to even.
                         startIndex = Convert.ToInt32(StartTime * dataVector.DataRateHz);
-                        // A whole extra second is added to EndTime before it is converted. For
-                        // example, EndTime 2 at 1000 Hz gives endIndex 3000. No bound check
-                        // against Data.Length is made, so the error handler below catches an
-                        // out-of-range index.
-                        endIndex = Convert.ToInt32((EndTime+1) * dataVector.DataRateHz);
+                        // One is added to the end sample index because the loop stops one short
+                        // of endIndex. For example, EndTime 2 at 1000 Hz gives endIndex 2001. No
+                        // bound check against Data.Length is made, so the error handler below
+                        // catches an out-of-range index.
+                        endIndex = Convert.ToInt32(EndTime * dataVector.DataRateHz) + 1;
                     }
 
                     // 1.0f is a float literal, and the division result is widened to double.

@@ -62,6 +62,7 @@ namespace Operations.Model
                     // Stored in Hz, converting the kHz parameter.
                     dv.DataRateHz = this.dataRate * 1000.0f;
                     dv.Data = data;
+                    dv.CreatedWhen = DateTime.Now;
                     DataVectors.Add(dv);
                 }
 

@@ -32,6 +32,11 @@ namespace VisualOperationsEditor.ViewModel
         /// </summary>
         private readonly Dictionary<Guid, OperationDiagramData> loaded = new Dictionary<Guid, OperationDiagramData>();
 
+        /// <summary>
+        /// The loaded operations that have no palette block: saved again as they were, with their connectors.
+        /// </summary>
+        private readonly List<OperationDiagramData> notShown = new List<OperationDiagramData>();
+
         public List<SymbolNodeViewModel> SymbolList { get; } = new Symbols().SymbolList;
         public SymbolNodeViewModel SelectedSymbol { get; set; }
         public NodeCollection Nodes { get; } = new NodeCollection();
@@ -127,13 +132,14 @@ namespace VisualOperationsEditor.ViewModel
         private void Clear()
         {
             loaded.Clear();
+            notShown.Clear();
             Connectors.Clear();
             Nodes.Clear();
         }
 
         /// <summary>
         /// Shows the current operations: a node for each operation whose name is a block ID, then
-        /// the saved connectors between their ports.
+        /// the saved connectors between their ports. The other operations are kept for Save.
         /// </summary>
         private void Show()
         {
@@ -144,6 +150,10 @@ namespace VisualOperationsEditor.ViewModel
                 if (symbol != null)
                 {
                     AddNode(symbol, operation);
+                }
+                else
+                {
+                    notShown.Add(operation);
                 }
             }
             foreach (SavedConnector saved in CurrentOperations.SavedConnectors ?? new List<SavedConnector>())
@@ -193,7 +203,8 @@ namespace VisualOperationsEditor.ViewModel
         /// Makes the diagram the current operations and saves them as operationsId.xml. Each
         /// connector becomes an input of its target (source guid, source port, index of the target
         /// port among the target's ports, source port name) and an output of its source (the same
-        /// from the other end), as VisualEditorOperationsExecutor wires them.
+        /// from the other end), as VisualEditorOperationsExecutor wires them. The operations that have
+        /// no node are saved as loaded, and so are their connectors to the remaining operations.
         /// </summary>
         private void Save(string operationsId)
         {
@@ -208,6 +219,7 @@ namespace VisualOperationsEditor.ViewModel
                     OperationLabel = loaded.ContainsKey(node.SymbolGuid) ? loaded[node.SymbolGuid].OperationLabel : null
                 });
             }
+            operations.AddRange(notShown);
             List<SavedConnector> savedConnectors = new List<SavedConnector>();
             foreach (ConnectorViewModel connector in Connectors)
             {
@@ -220,6 +232,24 @@ namespace VisualOperationsEditor.ViewModel
                 target.Inputs.Add(new ConnectorPort { OperationGuid = from.OperationGuid, PortGuid = from.PortGuid, PortName = sourcePort.PortName, FunctionId = target.OwnedPorts.FindIndex(p => p.PortGuid == to.PortGuid) });
                 source.Outputs.Add(new ConnectorPort { OperationGuid = to.OperationGuid, PortGuid = to.PortGuid, PortName = targetPort.PortName, FunctionId = source.OwnedPorts.FindIndex(p => p.PortGuid == from.PortGuid) });
                 savedConnectors.Add(new SavedConnector { Source = from, Target = to });
+            }
+            foreach (SavedConnector saved in (CurrentOperations.SavedConnectors ?? new List<SavedConnector>()).Where(c => notShown.Any(o => o.OperationGuid == c.Source.OperationGuid || o.OperationGuid == c.Target.OperationGuid)))
+            {
+                OperationDiagramData source = operations.FirstOrDefault(o => o.OperationGuid == saved.Source.OperationGuid);
+                OperationDiagramData target = operations.FirstOrDefault(o => o.OperationGuid == saved.Target.OperationGuid);
+                if (source == null || target == null)
+                {
+                    continue;
+                }
+                if (!notShown.Contains(target))
+                {
+                    target.Inputs.Add(new ConnectorPort { OperationGuid = source.OperationGuid, PortGuid = saved.Source.PortGuid, PortName = source.OwnedPorts.FirstOrDefault(p => p.PortGuid == saved.Source.PortGuid)?.PortName, FunctionId = target.OwnedPorts.FindIndex(p => p.PortGuid == saved.Target.PortGuid) });
+                }
+                if (!notShown.Contains(source))
+                {
+                    source.Outputs.Add(new ConnectorPort { OperationGuid = target.OperationGuid, PortGuid = saved.Target.PortGuid, PortName = target.OwnedPorts.FirstOrDefault(p => p.PortGuid == saved.Target.PortGuid)?.PortName, FunctionId = source.OwnedPorts.FindIndex(p => p.PortGuid == saved.Source.PortGuid) });
+                }
+                savedConnectors.Add(saved);
             }
             CurrentOperations.OperationList = operations;
             CurrentOperations.SavedConnectors = savedConnectors;

@@ -33,10 +33,10 @@ namespace WeldMonitorCommonClasses.Model
             {
                 if (text != value)
                 {
-                    // double.TryParse uses the current culture's separators. It writes number even
-                    // when it fails, so rejected input and the accepted partial entries set Value
-                    // to 0.
-                    bool successful = double.TryParse(value, out number);
+                    // double.TryParse uses the current culture's separators. It writes 0 when it
+                    // fails, so the accepted partial entries set Value to 0; rejected input keeps it.
+                    double parsed;
+                    bool successful = double.TryParse(value, out parsed);
                     if (!successful)
                     {
                         if (value == "." ||
@@ -55,6 +55,7 @@ namespace WeldMonitorCommonClasses.Model
                     // its previous string.
                     if (successful)
                     {
+                        number = parsed;
                         text = value;
                         OnPropertyChanged("Text");
                     }

@@ -35,9 +35,10 @@ namespace WeldMonitorCommonClasses.Model
             {
                 if (text != value)
                 {
-                    // TryParse writes number even when it fails, so a rejected string, "", "+" or
-                    // "-" sets Value to 0.
-                    bool successful = int.TryParse(value, out number);
+                    // TryParse writes 0 when it fails, so "", "+" or "-" set Value to 0; a
+                    // rejected string keeps it.
+                    int parsed;
+                    bool successful = int.TryParse(value, out parsed);
                     if (!successful)
                     {
                         if (value == "" ||
@@ -52,6 +53,7 @@ namespace WeldMonitorCommonClasses.Model
                     // previous string.
                     if (successful)
                     {
+                        number = parsed;
                         text = value;
                         OnPropertyChanged("Text");
                     }
