@@ -156,6 +156,9 @@ namespace DataAcquisitionLayer.Model
             var deviceInfo = evrariaZeroConfDevices?.GetDeviceInfo(deviceId);
             if (deviceInfo == null)
             {
+                // Not announced (yet): the earlier device goes, and OnDeviceNameListChanged sets
+                // this one once it is announced.
+                ClearDevice();
                 DeviceId = deviceId;
             }
             else

@@ -1,11 +1,9 @@
 // Stand-in for SciChart's numeric axis (SciChart.Charting.Visuals.Axes, SciChart WPF package): it
-// holds the visible range, the tick step and the tick/label providers of one axis of a
-// SciChartSurface; like the surface it draws nothing.
+// holds the visible range and the tick step of one Y axis of a SciChartSurface; like the surface it
+// draws nothing.
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SciChart.Charting.Numerics.TickProviders;
-using SciChart.Charting.Visuals.Axes.LabelProviders;
 using SciChart.Charting.Visuals.RenderableSeries;
 using SciChart.Core.Extensions;
 using SciChart.Data.Model;
@@ -26,14 +24,6 @@ namespace SciChart.Charting.Visuals.Axes
             "VisibleRange", typeof(IRange), typeof(NumericAxis),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
-        public static readonly DependencyProperty TickProviderProperty = DependencyProperty.Register(
-            "TickProvider", typeof(ITickProvider), typeof(NumericAxis),
-            new PropertyMetadata(null, (d, e) => (e.NewValue as ITickProvider)?.Init((NumericAxis)d)));
-
-        public static readonly DependencyProperty LabelProviderProperty = DependencyProperty.Register(
-            "LabelProvider", typeof(ILabelProvider), typeof(NumericAxis),
-            new PropertyMetadata(null, (d, e) => (e.NewValue as ILabelProvider)?.Init((NumericAxis)d)));
-
         private double majorDelta;
 
         public NumericAxis()
@@ -45,18 +35,6 @@ namespace SciChart.Charting.Visuals.Axes
         {
             get { return (IRange)GetValue(VisibleRangeProperty); }
             set { SetValue(VisibleRangeProperty, value); }
-        }
-
-        public ITickProvider TickProvider
-        {
-            get { return (ITickProvider)GetValue(TickProviderProperty); }
-            set { SetValue(TickProviderProperty, value); }
-        }
-
-        public ILabelProvider LabelProvider
-        {
-            get { return (ILabelProvider)GetValue(LabelProviderProperty); }
-            set { SetValue(LabelProviderProperty, value); }
         }
 
         public int MaxAutoTicks { get; set; } = 10;
@@ -93,11 +71,9 @@ namespace SciChart.Charting.Visuals.Axes
 
         internal SciChartSurface ParentSurface { get; set; }
 
-        internal bool IsXAxis { get; set; }
-
         /// <summary>
-        /// The range that holds the data of every series on the surface along this axis; the
-        /// visible range when there is no data.
+        /// The range that holds the Y values of every series on the surface; the visible range when
+        /// there is no data.
         /// </summary>
         public IRange GetMaximumRange()
         {
@@ -111,8 +87,8 @@ namespace SciChart.Charting.Visuals.Axes
                     {
                         continue;
                     }
-                    min = Math.Min(min, (IsXAxis ? series.DataSeries.XMin : series.DataSeries.YMin).ToDouble());
-                    max = Math.Max(max, (IsXAxis ? series.DataSeries.XMax : series.DataSeries.YMax).ToDouble());
+                    min = Math.Min(min, series.DataSeries.YMin.ToDouble());
+                    max = Math.Max(max, series.DataSeries.YMax.ToDouble());
                 }
             }
             return min <= max ? new DoubleRange(min, max) : VisibleRange;

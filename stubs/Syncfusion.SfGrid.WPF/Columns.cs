@@ -132,22 +132,10 @@ namespace Syncfusion.UI.Xaml.Grid
         public static readonly DependencyProperty CellTemplateProperty = DependencyProperty.Register(
             "CellTemplate", typeof(DataTemplate), typeof(GridTemplateColumn));
 
-        public static readonly DependencyProperty EditTemplateProperty = DependencyProperty.Register(
-            "EditTemplate", typeof(DataTemplate), typeof(GridTemplateColumn));
-
         public DataTemplate CellTemplate
         {
             get { return (DataTemplate)GetValue(CellTemplateProperty); }
             set { SetValue(CellTemplateProperty, value); }
-        }
-
-        /// <summary>
-        /// Template of the cell in edit; CellTemplate when not set.
-        /// </summary>
-        public DataTemplate EditTemplate
-        {
-            get { return (DataTemplate)GetValue(EditTemplateProperty); }
-            set { SetValue(EditTemplateProperty, value); }
         }
 
         internal override string CellType { get { return "Template"; } }
@@ -159,7 +147,7 @@ namespace Syncfusion.UI.Xaml.Grid
 
         protected override FrameworkElement CreateEditor()
         {
-            return Present(EditTemplate ?? CellTemplate);
+            return Present(CellTemplate);
         }
 
         // Shows the row item through the template.

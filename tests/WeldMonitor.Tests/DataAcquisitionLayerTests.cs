@@ -119,6 +119,31 @@ namespace WeldMonitor.Tests
             }
         }
 
+        static readonly string Laser03 = "Laser03-" + System.Diagnostics.Process.GetCurrentProcess().Id;
+
+        [Fact]
+        public void ANameNotYetAnnouncedDropsTheEarlierDeviceAndIsSetOnceAnnounced()
+        {
+            using (var data = new DeviceSimulator(0))
+            using (var messages = new DeviceSimulator(0))
+            using (var dal = new DataAcquisitionLayer.Model.DataAcquisitionLayer())
+            {
+                dal.SetDevice("Simulator", "127.0.0.1", data.Port.ToString());
+                Assert.True(WaitUntil(() => dal.IsDeviceOnline, 10));
+
+                dal.SetDevice(Laser03);
+                Assert.Equal(Laser03, dal.DeviceId);
+                Assert.False(dal.IsDeviceOnline);
+
+                using (new MdnsTestResponder("_ipgos._tcp.local", Laser03, 22, "probe-port=" + data.Port))
+                using (new MdnsTestResponder("_ipglaser._tcp.local", Laser03, 22, "msg_port=" + messages.Port, "username=laser"))
+                {
+                    Assert.True(WaitUntil(() => dal.IsDeviceOnline, 20));
+                    Assert.Equal(Laser03, dal.DeviceId);
+                }
+            }
+        }
+
         [Fact]
         public void J05_MergedDeviceInfoKeepsTheTxtValuesOfBothServices()
         {

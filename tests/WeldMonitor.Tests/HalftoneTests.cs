@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using ScanPackHelper;
@@ -11,9 +10,14 @@ namespace WeldMonitor.Tests
     {
         public HalftoneTests()
         {
-            // The threshold tile, at the path the code builds beside ScanPackHelper.dll: dark, then light.
-            using (Bitmap tile = Gray(new[,] { { 64, 192 } }))
-                tile.Save(Path.GetDirectoryName(typeof(SPKPointsFromBitmap).Assembly.Location) + "\\" + "tile.bmp", ImageFormat.Bmp);
+            // The shipped tile beside ScanPackHelper.dll, copied to the path the code builds from
+            // the loaded (shadow) copy of the DLL; on Linux that name ends in "\tile.bmp".
+            string shipped = Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(SPKPointsFromBitmap).Assembly.CodeBase).LocalPath), "tile.bmp");
+            string read = Path.GetDirectoryName(typeof(SPKPointsFromBitmap).Assembly.Location) + "\\" + "tile.bmp";
+            if (shipped != read)
+            {
+                File.Copy(shipped, read, true);
+            }
         }
 
         // levels[row, column]
@@ -32,16 +36,18 @@ namespace WeldMonitor.Tests
         }
 
         [Fact]
-        public void PixelsBrighterThanTheTileBecomePointsAndInvertingGivesTheOthers()
+        public void PixelsBrighterThanTheShippedTileBecomePointsAndInvertingGivesTheOthers()
         {
-            SPKPointsFromBitmap halftone = new SPKPointsFromBitmap { Spacing = 2 };
-            halftone.SetBitmap(Gray(new[,] { { 128, 128, 255, 0 }, { 0, 255, 128, 128 } }));
+            // Mid grey over the 4x4 Bayer tile (levels 8, 24, ... 248): the eight cells darker than
+            // 128 give points, in the tile's dither pattern.
+            SPKPointsFromBitmap halftone = new SPKPointsFromBitmap();
+            halftone.SetBitmap(Gray(new[,] { { 128, 128, 128, 128 }, { 128, 128, 128, 128 }, { 128, 128, 128, 128 }, { 128, 128, 128, 128 } }));
 
             // Centre at (width/2, height/2), y up, raster order.
-            Assert.Equal("-4,2 0,2 -2,0 0,0", Points(halftone.ConvertBmp2Points()));
+            Assert.Equal("-2,2 0,2 -1,1 1,1 -2,0 0,0 -1,-1 1,-1", Points(halftone.ConvertBmp2Points()));
 
             halftone.InvertColor = true;
-            Assert.Equal("-2,2 2,2 -4,0 2,0", Points(halftone.ConvertBmp2Points()));
+            Assert.Equal("-1,2 1,2 -2,1 0,1 -1,0 1,0 -2,-1 0,-1", Points(halftone.ConvertBmp2Points()));
         }
 
         [Fact]

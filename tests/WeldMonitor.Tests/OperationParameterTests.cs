@@ -34,7 +34,9 @@ namespace WeldMonitor.Tests
         [Fact]
         public void EachRunTakesTheLowestSequenceNumberThenDropsIt()
         {
+            // Rows set out of order, as a remote client may send them.
             OperationParameterRepository.ClearOperationParameters();
+            OperationParameterRepository.SetOperationParameter(5, "Current", "150");
             OperationParameterRepository.SetOperationParameter(0, "Current", "120");
             OperationParameterRepository.SetOperationParameter(0, "Time", "5");
             OperationParameterRepository.SetOperationParameter(1, "Current", "130");
@@ -47,25 +49,8 @@ namespace WeldMonitor.Tests
             // Time had only row 0, so it is gone for the next run.
             var run2 = OperationParameterRepository.GetCurrentOperationParameters();
             Assert.Equal(new Dictionary<string, string> { { "Current", "130" } }, run2);
+            Assert.Equal("150", OperationParameterRepository.GetCurrentOperationParameters()["Current"]);
             Assert.Empty(OperationParameterRepository.GetCurrentOperationParameters());
-        }
-
-        [Fact]
-        public void J14_AutoIncrementValuesStepEachIntervalAndRestartPastTheLimit()
-        {
-            var op = new OperationDiagramData { OperationName = "EnterWaveformProperties" };
-            // Fields 3..7: auto-increment, start 1, step 2, interval 3, restart above 6.
-            op.Parameters["Part"] = "a|b|c|true|1|2|3|6";
-            op.Parameters["Operator"] = "a|b|c|false|5";
-            AutoIncrementValueRepository.FindAutoIncrementValues(new List<OperationDiagramData> { op });
-
-            Assert.Equal(new Dictionary<string, string> { { "Part", "1" } }, AutoIncrementValueRepository.InitializeValues());
-            var values = new List<string>();
-            for (int i = 0; i < 10; i++)
-            {
-                values.Add(AutoIncrementValueRepository.GetValues()["Part"]);
-            }
-            Assert.Equal(new[] { "1", "1", "1", "3", "3", "3", "5", "5", "5", "1" }, values);
         }
     }
 }

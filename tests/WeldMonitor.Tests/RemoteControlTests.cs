@@ -34,8 +34,7 @@ namespace WeldMonitor.Tests
                     Assert.Equal("False", Send(stream, "SetOperationParameter,0,Current,999"));
                     Assert.Equal("120", OperationParameterRepository.GetKvp("Current", 0));
                     Assert.Equal("Unknown command", Send(stream, "Reset"));
-                    // The reply is the repository's result, which is always False.
-                    Assert.Equal("False", Send(stream, "ClearOperationParameters"));
+                    Assert.Equal("True", Send(stream, "ClearOperationParameters"));
                     Assert.Equal("", OperationParameterRepository.GetKvp("Current", 0));
                 }
             }

@@ -46,12 +46,13 @@ namespace WeldMonitorCommonClasses.Model
         {
             bool successful = false;
             OperationParameterData.Clear();
+            successful = true;
 
             return successful;
         }
 
         /// <summary>
-        /// Every key needs an entry at the first key's first sequence number, or the indexer throws
+        /// Every key needs an entry at the lowest sequence number of all keys, or the indexer throws
         /// KeyNotFoundException.
         /// </summary>
         public static void GetAllKvps()
@@ -59,7 +60,7 @@ namespace WeldMonitorCommonClasses.Model
             if (OperationParameterData.Count > 0)
             {
                 SavedKvps = new Dictionary<string, string>();
-                int lowestSequenceNumber = OperationParameterData.First().Value.First().Key;
+                int lowestSequenceNumber = OperationParameterData.Values.Min(sequenceNumbers => sequenceNumbers.Keys.Min());
                 foreach (string kvpKey in OperationParameterData.Keys)
                 {
                     SavedKvps.Add(kvpKey, OperationParameterData[kvpKey][lowestSequenceNumber]);
@@ -78,7 +79,7 @@ namespace WeldMonitorCommonClasses.Model
             if (OperationParameterData.Count > 0)
             {
                 SavedKvps = new Dictionary<string, string>();
-                int lowestSequenceNumber = OperationParameterData.First().Value.First().Key;
+                int lowestSequenceNumber = OperationParameterData.Values.Min(sequenceNumbers => sequenceNumbers.Keys.Min());
                 foreach (string kvpKey in OperationParameterData.Keys)
                 {
                     SavedKvps.Add(kvpKey, OperationParameterData[kvpKey][lowestSequenceNumber]);

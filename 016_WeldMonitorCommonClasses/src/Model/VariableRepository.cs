@@ -121,13 +121,20 @@ namespace WeldMonitorCommonClasses.Model
 
         /// <summary>
         /// Variable names must be unique, because Dictionary.Add throws ArgumentException on a
-        /// duplicate key.
+        /// duplicate key. A variable that uses an operation parameter takes the run's value of it
+        /// from operationParameters when that holds one.
         /// </summary>
         public static Dictionary<string, string> GetValues(Dictionary<string, string> operationParameters)
         {
             Dictionary<string, string> rv = new Dictionary<string, string>();
             foreach (var varb in variables)
             {
+                if (varb.VariableSource == "Use operation parameter" && operationParameters != null && operationParameters.ContainsKey(varb.OperationParameterId))
+                {
+                    int theValue = 0;
+                    Int32.TryParse(operationParameters[varb.OperationParameterId], out theValue);
+                    varb.VariableValue = theValue;
+                }
                 rv.Add(varb.VariableName, varb.VariableValue.ToString());
             }
 
