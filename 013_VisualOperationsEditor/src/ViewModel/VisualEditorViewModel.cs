@@ -223,33 +223,27 @@ namespace VisualOperationsEditor.ViewModel
             List<SavedConnector> savedConnectors = new List<SavedConnector>();
             foreach (ConnectorViewModel connector in Connectors)
             {
-                OperationDiagramData source = operations.First(o => o.OperationGuid == (connector.SourceNode as SymbolNodeViewModel).SymbolGuid);
-                OperationDiagramData target = operations.First(o => o.OperationGuid == (connector.TargetNode as SymbolNodeViewModel).SymbolGuid);
-                CustomPortViewModel sourcePort = (CustomPortViewModel)connector.SourcePort;
-                CustomPortViewModel targetPort = (CustomPortViewModel)connector.TargetPort;
-                ConnectorPort from = new ConnectorPort { OperationGuid = source.OperationGuid, PortGuid = Guid.Parse(sourcePort.ID.ToString()) };
-                ConnectorPort to = new ConnectorPort { OperationGuid = target.OperationGuid, PortGuid = Guid.Parse(targetPort.ID.ToString()) };
-                target.Inputs.Add(new ConnectorPort { OperationGuid = from.OperationGuid, PortGuid = from.PortGuid, PortName = sourcePort.PortName, FunctionId = target.OwnedPorts.FindIndex(p => p.PortGuid == to.PortGuid) });
-                source.Outputs.Add(new ConnectorPort { OperationGuid = to.OperationGuid, PortGuid = to.PortGuid, PortName = targetPort.PortName, FunctionId = source.OwnedPorts.FindIndex(p => p.PortGuid == from.PortGuid) });
+                ConnectorPort from = new ConnectorPort { OperationGuid = (connector.SourceNode as SymbolNodeViewModel).SymbolGuid, PortGuid = Guid.Parse(((CustomPortViewModel)connector.SourcePort).ID.ToString()) };
+                ConnectorPort to = new ConnectorPort { OperationGuid = (connector.TargetNode as SymbolNodeViewModel).SymbolGuid, PortGuid = Guid.Parse(((CustomPortViewModel)connector.TargetPort).ID.ToString()) };
                 savedConnectors.Add(new SavedConnector { Source = from, Target = to });
             }
-            foreach (SavedConnector saved in (CurrentOperations.SavedConnectors ?? new List<SavedConnector>()).Where(c => notShown.Any(o => o.OperationGuid == c.Source.OperationGuid || o.OperationGuid == c.Target.OperationGuid)))
+            // The loaded connectors of the operations that have no node, where both ends remain.
+            savedConnectors.AddRange((CurrentOperations.SavedConnectors ?? new List<SavedConnector>()).Where(c =>
+                notShown.Any(o => o.OperationGuid == c.Source.OperationGuid || o.OperationGuid == c.Target.OperationGuid) &&
+                operations.Any(o => o.OperationGuid == c.Source.OperationGuid) && operations.Any(o => o.OperationGuid == c.Target.OperationGuid)));
+            foreach (SavedConnector saved in savedConnectors)
             {
-                OperationDiagramData source = operations.FirstOrDefault(o => o.OperationGuid == saved.Source.OperationGuid);
-                OperationDiagramData target = operations.FirstOrDefault(o => o.OperationGuid == saved.Target.OperationGuid);
-                if (source == null || target == null)
-                {
-                    continue;
-                }
+                OperationDiagramData source = operations.First(o => o.OperationGuid == saved.Source.OperationGuid);
+                OperationDiagramData target = operations.First(o => o.OperationGuid == saved.Target.OperationGuid);
+                // An operation that has no node keeps the inputs and outputs it was loaded with.
                 if (!notShown.Contains(target))
                 {
-                    target.Inputs.Add(new ConnectorPort { OperationGuid = source.OperationGuid, PortGuid = saved.Source.PortGuid, PortName = source.OwnedPorts.FirstOrDefault(p => p.PortGuid == saved.Source.PortGuid)?.PortName, FunctionId = target.OwnedPorts.FindIndex(p => p.PortGuid == saved.Target.PortGuid) });
+                    target.Inputs.Add(new ConnectorPort { OperationGuid = source.OperationGuid, PortGuid = saved.Source.PortGuid, PortName = source.OwnedPorts.Find(p => p.PortGuid == saved.Source.PortGuid)?.PortName, FunctionId = target.OwnedPorts.FindIndex(p => p.PortGuid == saved.Target.PortGuid) });
                 }
                 if (!notShown.Contains(source))
                 {
-                    source.Outputs.Add(new ConnectorPort { OperationGuid = target.OperationGuid, PortGuid = saved.Target.PortGuid, PortName = target.OwnedPorts.FirstOrDefault(p => p.PortGuid == saved.Target.PortGuid)?.PortName, FunctionId = source.OwnedPorts.FindIndex(p => p.PortGuid == saved.Source.PortGuid) });
+                    source.Outputs.Add(new ConnectorPort { OperationGuid = target.OperationGuid, PortGuid = saved.Target.PortGuid, PortName = target.OwnedPorts.Find(p => p.PortGuid == saved.Target.PortGuid)?.PortName, FunctionId = source.OwnedPorts.FindIndex(p => p.PortGuid == saved.Source.PortGuid) });
                 }
-                savedConnectors.Add(saved);
             }
             CurrentOperations.OperationList = operations;
             CurrentOperations.SavedConnectors = savedConnectors;
