@@ -547,8 +547,8 @@ namespace CommonMethodsLibrary
 
             // Execute the operations in the List<Operations>.
             int result = 1;
-            // result starts at 1, so a failure inside Execute still goes on to display
-            // the earlier state. Only an explicit -1 skips the display step.
+            // Execute returns no result, so result stays 1 and the display step always runs, also
+            // after a failure inside Execute.
             try
             {
                 var operationsExecutor = (OperationsExecutor)WeldMonitorStateStatic.WeldMonitorState.OperationsExecutor;
