@@ -79,8 +79,9 @@ namespace OperationsCommon.Model
             }
             catch (Exception ex)
             {
-                // Unlike loading, saving shows the dialog even when CalledFromService is set.
-                MessageBox.Show("Error saving operations file " + fileName);
+                // Like loading, saving shows no dialog when CalledFromService is set.
+                if (!CalledFromService)
+                    MessageBox.Show("Error saving operations file " + fileName);
                 logger.Error(ex);
                 ErrorOccured = true;
             }
