@@ -50,9 +50,12 @@ namespace DebugLog
             string strFile = "DebugLog" + DateTime.Now.ToString("yyyyMMddHHmmss");
             using (StreamWriter sw = new StreamWriter(strDirectory + strFile + ".txt"))
             {
-                for (int i = 0; i < debugMessages.Count; i++)
+                lock (lockObject)
                 {
-                    sw.WriteLine(debugMessages[i]);
+                    for (int i = 0; i < debugMessages.Count; i++)
+                    {
+                        sw.WriteLine(debugMessages[i]);
+                    }
                 }
             }
         }
