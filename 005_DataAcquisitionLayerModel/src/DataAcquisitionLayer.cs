@@ -100,7 +100,7 @@ namespace DataAcquisitionLayer.Model
         {
             
 
-            if (!device.IsOnline)
+            if (device == null || !device.IsOnline)
             {
                 return;
             }
@@ -148,7 +148,7 @@ namespace DataAcquisitionLayer.Model
 
         public void Signal(bool onOff)
         {
-            device.Signal(onOff);
+            device?.Signal(onOff);
         }
 
         public void SetDevice(string deviceId)
@@ -229,7 +229,7 @@ namespace DataAcquisitionLayer.Model
         {
             bool returnVal = false;
 
-            if ((deviceId == DeviceId) && (ipAddress == device.IpAddress.ToString()) && (ipPort == device.DataAcquisitionPort.ToString()))
+            if ((deviceId == DeviceId) && (device != null) && (ipAddress == device.IpAddress.ToString()) && (ipPort == device.DataAcquisitionPort.ToString()))
             {
                 returnVal = true;
             }
