@@ -22,6 +22,12 @@ namespace DataAcquisitionLayer.Model
         {
             long ii;
 
+            if (addptr == remptr && Available > 0)
+            {
+                logger.Error("Buffer overflow.  addptr: " + addptr.ToString() + ", remptr: " + remptr.ToString());
+                return;
+            }
+
             for (ii = 0; ii < nbytes; ii++)
             {
                 ringBuffer[addptr++] = addData[ii];
