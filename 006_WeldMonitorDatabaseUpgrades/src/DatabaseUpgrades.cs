@@ -50,8 +50,8 @@ namespace WeldMonitorDatabaseUpgrades
         }
 
         /// <summary>
-        /// Returns true only if the last step that ran succeeded. A failure in any step up to
-        /// 21-to-22 stops the chain there.
+        /// Returns true only if every step that ran succeeded. A failure in any step stops the
+        /// chain there.
         /// </summary>
         public bool UpgradeDatabase()
         {
@@ -141,26 +141,41 @@ namespace WeldMonitorDatabaseUpgrades
                 }
             }
 
-            // From this step on, the result is not checked. Later steps still run after a failure,
-            // and only the result of the last step that ran is returned.
+            // The following steps also stop the chain at the first failure.
             if (currentDatabaseVersion <= 22)
             {
                 retVal = UpgradeDatabaseVersion22to23();
+                if (!retVal)
+                {
+                    return retVal;
+                }
             }
 
             if (currentDatabaseVersion <= 23)
             {
                 retVal = UpgradeDatabaseVersion23to24();
+                if (!retVal)
+                {
+                    return retVal;
+                }
             }
 
             if (currentDatabaseVersion <= 24)
             {
                 retVal = UpgradeDatabaseVersion24to25();
+                if (!retVal)
+                {
+                    return retVal;
+                }
             }
 
             if (currentDatabaseVersion <= 25)
             {
                 retVal = UpgradeDatabaseVersion25to26();
+                if (!retVal)
+                {
+                    return retVal;
+                }
             }
 
             // No step runs for version 26. A database at 26 goes straight on to the 27-to-28 step.
@@ -204,10 +219,10 @@ namespace WeldMonitorDatabaseUpgrades
                 q = dad.ProbeDefinitionProbeChannelTableDefinition;
                 da.ExecuteQuery(q);
 
-                // Every step writes dad.DatabaseVersion, the latest version, rather than its own
-                // target version. The stored number therefore jumps to the latest as soon as any
-                // step finishes.
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                // Each step except the last writes its own target version. The last step writes
+                // dad.DatabaseVersion, the latest version, so the stored number reaches the latest
+                // only when the chain finishes.
+                q = "Update [DBInfo] set DBVersion = 14";
                 da.ExecuteQuery(q);
 
                 retVal = true;
@@ -555,7 +570,7 @@ namespace WeldMonitorDatabaseUpgrades
                 logger.Info("Removed table ReferenceLimitDevice");
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = 15";
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -625,7 +640,7 @@ namespace WeldMonitorDatabaseUpgrades
                 logger.Info("Replaced Channel table");
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1021,7 +1036,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1129,7 +1144,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1218,7 +1233,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1293,7 +1308,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1420,7 +1435,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1602,7 +1617,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1689,7 +1704,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1763,7 +1778,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                  // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1898,7 +1913,7 @@ namespace WeldMonitorDatabaseUpgrades
                 }
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
@@ -1967,7 +1982,7 @@ namespace WeldMonitorDatabaseUpgrades
                 DropTable(da, "DigitalDataDigitalChannel");
 
                 // Update version number in DBInfo table
-                q = "Update [DBInfo] set DBVersion = " + dad.DatabaseVersion;
+                q = "Update [DBInfo] set DBVersion = " + newDBVersion;
                 da.ExecuteQuery(q);
                 logger.Info("Updated database version number");
 
