@@ -27,7 +27,10 @@ namespace CriticalMessages.Model
         {
             // The format uses a 12-hour clock with a culture-dependent AM/PM marker, followed by
             // two spaces and then the message.
-            displayMessages.Add(DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss tt") + "  " + message);
+            lock (displayMessages)
+            {
+                displayMessages.Add(DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss tt") + "  " + message);
+            }
             Show();
         }
 
@@ -36,7 +39,10 @@ namespace CriticalMessages.Model
             // This mutates the caller's object, so passing the same instance twice stacks two
             // timestamps.
             criticalUserMessage.Message = DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss tt") + "  " + criticalUserMessage.Message;
-            criticalUserMessageList.Add(criticalUserMessage);
+            lock (displayMessages)
+            {
+                displayMessages.Add(criticalUserMessage.Message);
+            }
             Show();
         }
 
@@ -67,11 +73,14 @@ namespace CriticalMessages.Model
                 }
 
                 CriticalUserMessagesViewModel criticalUserMessagesViewModel = criticalUserMessages.DataContext as CriticalUserMessagesViewModel;
-                foreach (string message in displayMessages)
+                lock (displayMessages)
                 {
-                    criticalUserMessagesViewModel.CriticalMessages.Add(message);
+                    foreach (string message in displayMessages)
+                    {
+                        criticalUserMessagesViewModel.CriticalMessages.Add(message);
+                    }
+                    displayMessages.Clear();
                 }
-                displayMessages.Clear();
                 // Positioning waits for Loaded so the window is measured and MainWindow exists.
                 if (!criticalUserMessages.IsLoaded)
                 {
