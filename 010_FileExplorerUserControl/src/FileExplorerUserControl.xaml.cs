@@ -89,7 +89,7 @@ namespace FileExplorerUserControl
         private bool IsSupportedExtensions(string extension)
         {
             bool res = false;
-            if (extension != null)
+            if (extension != null && SupportedFileExtensions != null)
             {
                 // Stops at the first match. A file without an extension has "" as its extension
                 // and is listed only if "" is among the entries.
