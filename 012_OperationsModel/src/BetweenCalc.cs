@@ -120,9 +120,12 @@ namespace Operations.Model
                     });
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                combinedResultValue = new Boolean[] { false };
                 string funcName = this.GetType().Name;
+                ProcessMessage("Error from " + funcName + ".  Error during calculation.");
+                logger.Error(ex);
                 if (IWP1 == null || IWP2 == null || inputWaveform == null)
                 {
                     if (IWP1 == null)
