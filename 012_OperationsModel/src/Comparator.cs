@@ -126,6 +126,7 @@ namespace Operations.Model
             catch (Exception e)
             {
                 logger.Error(e);
+                combinedResultValue = new bool[] { false };
                 string opName = GetType().Name;
                 if (DVP1 == null || DVP2 == null)
                 {
@@ -148,6 +149,10 @@ namespace Operations.Model
                     {
                         ProcessMessage(opName + ".  No Waveform 2.");
                     }
+                }
+                else
+                {
+                    ProcessMessage(opName + ".  " + e.Message);
                 }
             }
         }
