@@ -26,11 +26,11 @@ namespace Operations.Model
             {
                 inputDataVectors = new List<DataVector>();
                 filteredDataVectors = new List<DataVector>();
-                // inputDataVectors and filteredDataVectors are matched by index, so the index [i3]
-                // pairing holds only if no input vector is skipped by the null check.
+                // inputDataVectors and filteredDataVectors are matched by index; both skip null
+                // vectors alike, so input [i3] pairs with copy [i3].
                 foreach (var item in LIDVP)
                 {
-                    inputDataVectors.AddRange(item.GetWaveforms());
+                    inputDataVectors.AddRange(item.GetWaveforms().Where(dv => dv != null && dv.Data != null));
                     foreach (var dataVector in item.GetWaveforms())
                     {
                         if (dataVector != null && dataVector.Data != null)
