@@ -36,8 +36,8 @@ namespace Operations.Model
                     try
                     {
                         List<DataVector> _dataVectors = new List<DataVector>();
-                        // A null LIDVP throws inside the dispatcher and is only logged there, so
-                        // the outer checks on LIDVP are not reached for that case.
+                        // A null LIDVP throws inside the dispatcher and is logged there before
+                        // the outer checks on LIDVP report it.
                         foreach (IWaveformProvider i in LIDVP)
                         {
                             _dataVectors = i.GetWaveforms();
@@ -84,8 +84,8 @@ namespace Operations.Model
                             string pt = PlotTitle;
                             Graphics.dcdp.GraphBinaryWaveformData(pt, dv, PlotOrder);
                         }
-                        // Thrown after the loop so an empty run is logged, but the inner catch
-                        // keeps it from reaching the outer handler.
+                        // Thrown after the loop so an empty run is logged and then reported by
+                        // the outer handler.
                         if (dataVectors.Count == 0)
                         {
                             throw new Exception("No data for plot");
@@ -94,6 +94,7 @@ namespace Operations.Model
                     catch (Exception e)
                     {
                         logger.Error(e);
+                        throw;
                     }
 
                 }));
@@ -105,7 +106,7 @@ namespace Operations.Model
                     ProcessMessage(GetType().Name + ".  No waveforms provided.");
                     return;
                 }
-                if (PlotWindow == null)
+                if (PlotWindow == null && Gcvm == null)
                 {
                     logger.Error("Plot window is null");
                     ProcessMessage(GetType().Name + ".  Plot window open error.");
