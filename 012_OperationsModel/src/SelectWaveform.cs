@@ -242,8 +242,8 @@ namespace Operations.Model
                 string value = parameters["Waveforms"];
 
                 // The format is records separated by ';', and each record has fields separated by
-                // '|': Id|CreatedWhen|ChannelName, then name|value pairs. A record with fewer than
-                // three fields throws.
+                // '|': Id|CreatedWhen|ChannelName, then name|value pairs. An empty record is
+                // skipped; any other record with fewer than three fields throws.
                 string[] pairs = value.Split(';');
 
                 if (pairs.Length != 0)
@@ -251,6 +251,7 @@ namespace Operations.Model
                     SelectedWaveformProperties = new List<AvailableWaveformProperties>();
                     for (int index = 0; index < pairs.Length; index++)
                     {
+                        if (String.IsNullOrEmpty(pairs[index])) { continue; }
                         AvailableWaveformProperties awp = new AvailableWaveformProperties();
                         string[] subPairs = pairs[index].Split('|');
                         awp.Id = subPairs[0];
