@@ -155,7 +155,7 @@ namespace Operations.Model
             try
             {
                 string messageFields = parameters["MessageFields"];
-                List<string> fieldParse = messageFields.Split('|').ToList();
+                List<string> fieldParse = messageFields.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 MessageFields = new List<OutputMessage>();
                 foreach (string field in fieldParse)
                 {
@@ -169,8 +169,10 @@ namespace Operations.Model
                     MessageFields.Add(om);
                 }
             }
-            catch
+            catch (Exception e)
             {
+                logger.Error(e);
+                ProcessMessage("Error from " + GetType().Name + ".  Invalid MessageFields parameter.");
                 MessageFields = new List<OutputMessage>();
             }
         }
