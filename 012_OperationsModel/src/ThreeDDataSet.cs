@@ -96,7 +96,8 @@ namespace Operations.Model
 
 		private void SaveData(float[,] zData, int gridSizeX, int gridSizeY)
 		{
-			string filename = @"C:\Users\jdoe\Documents\Projects\Weld Monitor\Test Data\data";
+			string filename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Projects", "Weld Monitor", "Test Data", "data");
+			Directory.CreateDirectory(Path.GetDirectoryName(filename));
 
 			using (StreamWriter writer = new StreamWriter(filename + ".csv"))
 			{
@@ -125,7 +126,8 @@ namespace Operations.Model
 
 		private void SaveRawData(DataVector dvx, DataVector dvy, DataVector dvz, double xMin, double yMin)
 		{
-			string filename = @"C:\Users\jdoe\Documents\Projects\Weld Monitor\Test Data\rawdata";
+			string filename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Projects", "Weld Monitor", "Test Data", "rawdata");
+			Directory.CreateDirectory(Path.GetDirectoryName(filename));
 
 			using (StreamWriter writer = new StreamWriter(filename + ".csv"))
 			{
