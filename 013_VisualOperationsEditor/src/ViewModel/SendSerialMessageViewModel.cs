@@ -113,7 +113,7 @@ namespace VisualOperationsEditor.ViewModel
                 // The stored format is "FieldContents;FreeText" items joined by '|'. A value that
                 // contains '|' or ';' will not split back into the same fields.
                 string str = parameters["MessageFields"];
-                List<string> items = str.Split(new char[] { '|' }).ToList();
+                List<string> items = str.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 MessageFields = new List<OutputMessage>();
                 foreach (string item in items)
                 {
