@@ -108,7 +108,7 @@ namespace VisualOperationsEditor.ViewModel
             try
             {
                 string messageFields = parameters["MessageFields"];
-                var messageFieldsList = messageFields.Split('|').ToList();
+                var messageFieldsList = messageFields.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 MessageFields = new List<OutputMessage>();
                 foreach (string field in messageFieldsList)
                 {
