@@ -237,6 +237,7 @@ namespace WeldMonitor.ViewModel
             _tempFileRotationIndex++;
             
 
+            _forceStopRecording = false;
             Log("********************************");
             Log("Calling EVRARIADaqBoard.Record():");
             Log("Opening temp file: " + pathToTempFile);
@@ -743,7 +744,7 @@ namespace WeldMonitor.ViewModel
                                     {
                                     }
 
-                                    int numAnalogChannelsToWrite = chDescr.AnalogHeaders.Count();
+                                    int numAnalogChannelsToWrite = chDescr.AnalogHeaders == null ? 0 : chDescr.AnalogHeaders.Length;
 
                                     // build the list of channels for the DAQFileProcessor
                                     List<string> listOfChannelsGenerated = new List<string>();
@@ -869,7 +870,7 @@ namespace WeldMonitor.ViewModel
                                             outputStream.Write(writeBufWithOffsetDrift, 0, (int)bytesToWriteToFile);
                                             bytesWrittenToFile += bytesToWriteToFile;
                                             // how many samples do we have collected?
-                                            _totalSamplesCollected = (int)bytesWrittenToFile / sampleSizeBytesInOutputFormat;
+                                            _totalSamplesCollected = sampleSizeBytesInOutputFormat > 0 ? (int)bytesWrittenToFile / sampleSizeBytesInOutputFormat : 0;
 
                                             if (_packetsReceivedCounter == 1 || _packetsReceivedCounter % _callStopTestAndProgressEveryNthPacket == 0)
                                             {
