@@ -63,8 +63,8 @@ namespace WeldMonitor.ViewModel
             {
                 return;
             }
-            // Colours are copied into a list so they can be indexed. The new colours only restroke
-            // series already on the surface; series added later are not affected.
+            // Colours are copied into a list so they can be indexed. The new colours restroke
+            // series already on the surface; series added later take them when DataSeries changes.
             List<Color> colors = new List<Color>((IEnumerable<Color>)e.NewValue);
             int numcol= colors.Count;
             // An empty colour list leaves the current strokes unchanged and avoids taking a modulo
@@ -103,10 +103,12 @@ namespace WeldMonitor.ViewModel
                 using (sciChart.SuspendUpdates())
                 {
                     sciChart.RenderableSeries.Clear();
-                    // New series always take this fixed palette, not the bound LineColors, so
-                    // colours bound before DataSeries are replaced here. With four series the
-                    // strokes run red, blue, green, red.
-                    IList<Color> colors = new[] { Colors.Red, Colors.Blue, Colors.Green };
+                    // New series take the bound LineColors; when none are bound they take this
+                    // fixed palette. With four series the fixed palette runs red, blue, green, red.
+                    IEnumerable<Color> boundColors = GetLineColors(sciChart);
+                    IList<Color> colors = boundColors != null ? new List<Color>(boundColors) : new List<Color>();
+                    if (colors.Count < 1)
+                        colors = new[] { Colors.Red, Colors.Blue, Colors.Green };
                     int numcol = colors.Count;
                     int col = 0;
                     var newCollection = new List<IRenderableSeries>();
