@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
 using System.Linq;
@@ -503,6 +504,13 @@ using WeldMonitorCommonClasses.ViewModel;
             // SamplingPeriodNs and CoalescePeriodNs stay on screen.
             if(Mvm.WeldMonitorState.CurrentDevice.IsOnline)
             {
+                if (DataRate == 0)
+                {
+                    MessageBox.Show("Unable to send ProbeDef file to WeldMonitor interface.\n\n"
+                        + "The data rate must not be zero.");
+                    return;
+                }
+
                 // Only the derived sample values, the probe list, the trigger type and the rearm
                 // delay are copied into pd.
                 ProbeDefinition pd = new ProbeDefinition();
@@ -514,14 +522,14 @@ using WeldMonitorCommonClasses.ViewModel;
                 pd.SampleCount = SampleCount;
 
                 // Sampling period in nanoseconds is 1e9 divided by the scaled rate, so rate 10
-                // gives 1e9 / 10000 = 100000 ns. A DataRate of zero makes the quotient infinite
-                // and Convert.ToUInt64 throws.
-                SamplingPeriodNs = Convert.ToUInt64(float.Parse("1.0E09")/(DataRate * 1000));
+                // gives 1e9 / 10000 = 100000 ns. A DataRate of zero is refused above, since the
+                // quotient would be infinite.
+                SamplingPeriodNs = Convert.ToUInt64(float.Parse("1.0E09", CultureInfo.InvariantCulture)/(DataRate * 1000));
                 pd.SamplingPeriodNs = SamplingPeriodNs;
 
                 // Grouping period in seconds converted to nanoseconds, so 0.5 s gives 500000000
                 // ns. The product is a float, so only about 7 significant digits are kept.
-                CoalescePeriodNs = Convert.ToUInt64(float.Parse("1.0E09") * CoalescePeriodSec);
+                CoalescePeriodNs = Convert.ToUInt64(float.Parse("1.0E09", CultureInfo.InvariantCulture) * CoalescePeriodSec);
                 pd.CoalescePeriodNs = CoalescePeriodNs;
 
                 pd.ProbeName = new List<string>();
