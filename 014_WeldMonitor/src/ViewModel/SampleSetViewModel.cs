@@ -177,7 +177,7 @@ namespace WeldMonitor.ViewModel
             this.YRange = new DoubleRange(0 - yBorder, yMax + yBorder);
 
             // Convert the channel names range for keeping selected or not into TextPairWithSelectedFlags
-            ObservableCollection<string> tbv = new ObservableCollection<string>();
+            ObservableCollection<string> tbv = _channelNames;
             foreach (string channelName in samplesSet.ChannelNames)
             {
                 TextPairWithSelectedFlag tpwsf = new TextPairWithSelectedFlag(channelName);
