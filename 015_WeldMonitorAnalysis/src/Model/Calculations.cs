@@ -120,7 +120,7 @@ namespace WeldMonitorAnalysis.Model
             var ij = slideRange;
 
             // need to prime the stack
-            for (var i = 0; i < slideRange; i++)
+            for (var i = 0; i <= slideRange && i < tempData.Count; i++)
             {
                 // Using >= keeps the latest position of equal maxima, so the maximum stays in the
                 // window longer and the window is rescanned less often.
@@ -517,7 +517,7 @@ namespace WeldMonitorAnalysis.Model
             double ang = Math.Atan(om);
 
             y1 = y[y.Length / 2] + offset * Math.Cos(ang);
-            x1 = (y1 - ob) / om;
+            x1 = x[x.Length / 2] - m * (y1 - y[y.Length / 2]);
         }
 
 
@@ -599,7 +599,7 @@ namespace WeldMonitorAnalysis.Model
             var ij = slideRange;
 
             // need to prime the stack
-            for (var i = 0; i < slideRange; i++)
+            for (var i = 0; i <= slideRange && i < tempData.Count; i++)
             {
                 if (tempData.YValues[i] < tempFloat)
                 {
@@ -608,7 +608,7 @@ namespace WeldMonitorAnalysis.Model
                 }
             }
 
-            // The first output point holds only the minimum of points 0 to slideRange - 1.
+            // The first output point holds only the minimum of points 0 to slideRange.
             lowerLimit.YValues[0] = tempFloat;
 
             for (var i = 1; i < lowerLimit.Count; i++)
