@@ -89,13 +89,13 @@ namespace WeldMonitorAnalysis.ViewModel
                     // Each selector is disposed, then the lists, delegates and PropertyChanged
                     // subscribers are released so they no longer hold references through this
                     // instance.
-                    foreach (var cs in channelSelectors)
+                    foreach (var cs in channelSelectors ?? Enumerable.Empty<ChannelSelector>())
                     {
                         cs?.Dispose();
                     }
                     channelSelectors = null;
 
-                    foreach (var ss in sampleSelectors)
+                    foreach (var ss in sampleSelectors ?? Enumerable.Empty<SampleSelector>())
                     {
                         ss?.Dispose();
                     }
