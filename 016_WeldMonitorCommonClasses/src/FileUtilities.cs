@@ -39,9 +39,11 @@ namespace WeldMonitorCommonClasses
         /// </summary>
         public static string GetTempFileNameNotRandom(string filePrefix, string fileSuffix, string fileExtension)
 		{
-			// GetTempFileName creates an empty file on each call, and only its directory is used
-			// here.
-			string tempFilePath = Path.GetDirectoryName(Path.GetTempFileName());
+			// GetTempFileName creates an empty file on each call; only its directory is used
+			// here, and the file is deleted at once.
+			string rndTmpFile = Path.GetTempFileName();
+			string tempFilePath = Path.GetDirectoryName(rndTmpFile);
+			File.Delete(rndTmpFile);
 
 			// this will ensure the '.' between file the name and extension 
 			int tmpExtentionIndex = fileExtension.IndexOf('.');
