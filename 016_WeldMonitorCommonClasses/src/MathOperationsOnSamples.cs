@@ -199,8 +199,8 @@ namespace WeldMonitorCommonClasses
             baseSample.Name = "Avg";
             baseSample.Description = "Get Minumum values of samples";
 
-            // Each pass zeroes tmpAvgSamples and overwrites the base values with data from the
-            // current set alone. The first container's own values never enter the result.
+            // tmpAvgSamples holds the running mean, seeded from the first container's values, and
+            // the base values are overwritten with it after each set.
             for (int set = 1; set < listOfSamplesContainers.Count; set++)
             {
                 int setAnsamples = baseSample.NSamples;
@@ -219,18 +219,15 @@ namespace WeldMonitorCommonClasses
 
                 if (baseSample.SampleType == SampleDataType.UINT16)
                 {
-                    for (int index = 0; index < nSamples; index++)
+                    for (int index = 0; index < nSamples && set == 1; index++)
                     {
-                        tmpAvgSamples[index] = 0.0;
+                        tmpAvgSamples[index] = (double)baseSample.SamplesUInt16[index];
                     }
 
-                    // The divisor is the sample count per channel, not the number of sets. With
-                    // nSamples = 1000 and a value of 500, each stored result is 0.5.
-                    double num = (double)nSamples;
+                    // The divisor is the number of sets averaged so far, including the first.
+                    double num = (double)(set + 1);
 
-                    // Starts at index 1, so tmpAvgSamples[0] stays 0 and element 0 of the result
-                    // is always written as 0.
-                    for (int index = 1; index < setAnsamples; index++)
+                    for (int index = 0; index < setAnsamples; index++)
                     {
                         //a_target += (a_new - a_target) / total_num
                         double tmpValue = ((double)listOfSamplesContainers[set].SamplesUInt16[index] - tmpAvgSamples[index]) / num;
@@ -246,14 +243,14 @@ namespace WeldMonitorCommonClasses
                 }
                 else if (baseSample.SampleType == SampleDataType.YDOUBLE)
                 {
-                    for (int index = 0; index < nSamples; index++)
+                    for (int index = 0; index < nSamples && set == 1; index++)
                     {
-                        tmpAvgSamples[index] = 0.0;
+                        tmpAvgSamples[index] = baseSample.SamplesDouble[index];
                     }
 
-                    double num = (double)nSamples;
+                    double num = (double)(set + 1);
 
-                    for (int index = 1; index < setAnsamples; index++)
+                    for (int index = 0; index < setAnsamples; index++)
                     {
                         //a_target += (a_new - a_target) / total_num
                         double tmpValue = (listOfSamplesContainers[set].SamplesDouble[index] - tmpAvgSamples[index]) / num;
