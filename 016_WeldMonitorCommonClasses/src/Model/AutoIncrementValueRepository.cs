@@ -172,9 +172,9 @@ namespace WeldMonitorCommonClasses.Model
 
                 autoIncrementValue.CurrentIntervalCount = 0;
 
-                // Dictionary.Add throws if two entries share a display name, which can happen
-                // across several operations.
-                values.Add(autoIncrementValue.DisplayName, autoIncrementValue.CurrentValue.ToString());
+                // If two entries share a display name, which can happen across several
+                // operations, the last one wins.
+                values[autoIncrementValue.DisplayName] = autoIncrementValue.CurrentValue.ToString();
             }
 
             return values;
@@ -188,7 +188,7 @@ namespace WeldMonitorCommonClasses.Model
             {
                 // The value is recorded before advancing, so the first call after InitializeValues
                 // returns StartingValue.
-                values.Add(autoIncrementValue.DisplayName, autoIncrementValue.CurrentValue.ToString());
+                values[autoIncrementValue.DisplayName] = autoIncrementValue.CurrentValue.ToString();
 
                 autoIncrementValue.CurrentIntervalCount++;
 
