@@ -107,7 +107,7 @@ namespace WeldMonitorCommonClasses.Model
 
             retVal.DbGuid = this.DbGuid;
 
-            if (Channel != null)
+            if (Channel != null && Data != null)
             {
                 // we only support 16 and 32 bit data right now
 
