@@ -31,13 +31,14 @@ namespace WeldMonitorCommonClasses.Model
 
             var tenPercent = (Max - Min) / 10.0;
             var tens = Math.Log10(tenPercent);
-            // Rounds to the magnitude of a tenth of the span. Math.Round accepts only 0 to 15
-            // digits, so that tenth can be at most about 3.16.
-            var min = Math.Round((Min - tenPercent), -Convert.ToInt32(tens));
+            var digits = double.IsInfinity(tens) ? 0 : -Convert.ToInt32(tens);
+            // Rounds to the magnitude of a tenth of the span. Negative digits round to tens,
+            // hundreds and so on, so larger spans work too.
+            var min = RoundToDigits((Min - tenPercent), digits);
             // An odd start moves one more tenth down. For example, Min=2 and Max=12 give 1, then
             // 0. A negative remainder is never above zero, so negative starts stay as they are.
             if ((min % 2) > 0.0)
-                min = Math.Round((Min - (2 * tenPercent)), -Convert.ToInt32(tens));
+                min = RoundToDigits((Min - (2 * tenPercent)), digits);
 
             myAxis.VisibleRange.Min = min;
             myAxis.VisibleRange.Max = Max;
@@ -58,5 +59,13 @@ namespace WeldMonitorCommonClasses.Model
         }
 
         public void UpdateTicks() { }
+
+        private static double RoundToDigits(double value, int digits)
+        {
+            if (digits >= 0)
+                return Math.Round(value, digits);
+            var scale = Math.Pow(10, -digits);
+            return Math.Round(value / scale) * scale;
+        }
     }
 }
