@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.AccessControl;
@@ -40,8 +41,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
         }
 
         /// <summary>
-        /// Opens the given file. If it is missing, CreateDatabase still builds the file at the
-        /// DataAccessDefinitions path, not at dbFileName.
+        /// Opens the given file. If it is missing, the new database file is built at dbFileName.
         /// </summary>
         public DataAccessor(string dbFileName)
         {
@@ -73,8 +73,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
                             dataAccessDefinitions.DbFilename;
                         if (!System.IO.File.Exists( fullDbFilename ))
                         {
-                            // On failure the user is warned here. When called from
-                            // OpenDatabaseConnection, a second warning follows.
+                            // On failure the user is warned here.
                             db_made = CreateDatabaseFile();
                             if( !db_made )
                             {
@@ -111,12 +110,17 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
         /// </summary>
         private bool CreateDatabaseFile()
         {
-            bool data_base_created = false;
-            var fullDbFilename =
+            return CreateDatabaseFile(
                 dataAccessDefinitions.DbFolder + @"\" +
-                dataAccessDefinitions.DbFilename;
+                dataAccessDefinitions.DbFilename);
+        }
+
+        private bool CreateDatabaseFile(string fullDbFilename)
+        {
+            bool data_base_created = false;
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(fullDbFilename)));
                 // CreateFile writes a zero-length file that SQLite accepts as an empty database.
                 SQLiteConnection.CreateFile(fullDbFilename);
                 var sqlite_conn = "Data Source=" + fullDbFilename + ";Version=3;";
@@ -212,7 +216,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
                             MessageBoxButton.OKCancel);
                     if (messageBoxResult == MessageBoxResult.OK)
                     {
-                        if (!CreateDatabase())
+                        if (!CreateDatabaseFile(fullDbFilename))
                         {
                             MessageBox.Show( "Error creating database. You should not continue to use this software" );
                             return false;
@@ -407,6 +411,24 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
             return waveformPropertyValues;
         }
 
+        // AddWaveform writes Waveform.CreatedWhen month-first in this form, in the machine's culture.
+        private const string CreatedWhenFormat = "M/d/yyyy h:mm:ss.fffff tt";
+
+        /// <summary>
+        /// Reads Waveform.CreatedWhen in AddWaveform's form, under the machine's culture or the
+        /// invariant one; text in another form goes through Convert.ToDateTime.
+        /// </summary>
+        public static DateTime ParseCreatedWhen(string text)
+        {
+            DateTime value;
+            if (DateTime.TryParseExact(text, CreatedWhenFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out value) ||
+                DateTime.TryParseExact(text, CreatedWhenFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out value))
+            {
+                return value;
+            }
+            return Convert.ToDateTime(text);
+        }
+
         /// <summary>
         /// Inserts the header and samples, then one row per user-defined property. The statements
         /// run separately, so a failure partway leaves the rows already inserted.
@@ -422,9 +444,9 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
             sqlCommand += "@Id,";
             sqlCommand += "@Description,";
             // CreatedWhen must have a value, or .Value throws. The fixed text format keeps five
-            // fractional digits, so the round trip through Convert.ToDateTime keeps sub-second
+            // fractional digits, so the round trip through ParseCreatedWhen keeps sub-second
             // precision.
-            sqlCommand += "'" + waveform.CreatedWhen.Value.ToString( "M/d/yyyy h:mm:ss.fffff tt" ) + "',";
+            sqlCommand += "'" + waveform.CreatedWhen.Value.ToString( CreatedWhenFormat ) + "',";
             sqlCommand += "@ChannelData,";
             sqlCommand += waveform.DataRateHz.ToString() + ",";
             sqlCommand += "@Units,";
@@ -489,7 +511,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
                 waveform.DbGuid = Guid.Parse(sqlite_datareader.GetString(idx++));
                 waveform.Id = sqlite_datareader.GetString(idx++);
                 waveform.Description = sqlite_datareader.GetString(idx++);
-                waveform.CreatedWhen = Convert.ToDateTime(sqlite_datareader.GetString(idx++));
+                waveform.CreatedWhen = ParseCreatedWhen(sqlite_datareader.GetString(idx++));
                 waveform.DataRateHz = sqlite_datareader.GetFloat(idx++);
                 waveform.Units = sqlite_datareader.GetString(idx++);
                 // length(Data) is selected just before Data, so the buffer can be sized exactly
@@ -526,7 +548,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
                 waveform.DbGuid = Guid.Parse(sqlite_datareader.GetString(idx++));
                 waveform.Id = sqlite_datareader.GetString(idx++);
                 waveform.Description = sqlite_datareader.GetString(idx++);
-                waveform.CreatedWhen = Convert.ToDateTime(sqlite_datareader.GetString(idx++));
+                waveform.CreatedWhen = ParseCreatedWhen(sqlite_datareader.GetString(idx++));
                 waveform.DataRateHz = sqlite_datareader.GetFloat(idx++);
                 waveform.Units = sqlite_datareader.GetString(idx++);
                 var length = sqlite_datareader.GetInt32(idx++);
@@ -564,7 +586,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
                 waveform.DbGuid = Guid.Parse(sqlite_datareader.GetString(idx++));
                 waveform.Id = sqlite_datareader.GetString(idx++);
                 waveform.Description = sqlite_datareader.GetString(idx++);
-                waveform.CreatedWhen = Convert.ToDateTime(sqlite_datareader.GetString(idx++));
+                waveform.CreatedWhen = ParseCreatedWhen(sqlite_datareader.GetString(idx++));
                 waveform.ChannelName = sqlite_datareader.GetString(idx++);
                 waveform.RowId = rowId++;
                 waveform.UserDefinedProperties = new List<WaveformPropertyValue>();
@@ -635,7 +657,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
                 waveform.DbGuid = Guid.Parse(sqlite_datareader.GetString(idx++));
                 waveform.Id = sqlite_datareader.GetString(idx++);
                 waveform.Description = sqlite_datareader.GetString(idx++);
-                waveform.CreatedWhen = Convert.ToDateTime(sqlite_datareader.GetString(idx++));
+                waveform.CreatedWhen = ParseCreatedWhen(sqlite_datareader.GetString(idx++));
                 waveform.ChannelName = sqlite_datareader.GetString(idx++);
                 waveform.RowId = rowId++;
                 waveform.UserDefinedProperties = new List<WaveformPropertyValue>();
@@ -690,7 +712,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
             SQLiteDataReader sqlite_datareader = sqlCommand.ExecuteReader();
             if (sqlite_datareader.Read())
             {
-                ret.Add(Convert.ToDateTime(sqlite_datareader.GetString(0)));
+                ret.Add(ParseCreatedWhen(sqlite_datareader.GetString(0)));
             }
             else
             {
@@ -704,7 +726,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
             sqlite_datareader = sqlCommand.ExecuteReader();
             if (sqlite_datareader.Read())
             {
-                ret.Add(Convert.ToDateTime(sqlite_datareader.GetString(0)));
+                ret.Add(ParseCreatedWhen(sqlite_datareader.GetString(0)));
             }
             else
             {
@@ -741,7 +763,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
                 waveform.DbGuid = Guid.Parse(sqlite_datareader.GetString(idx++));
                 waveform.Id = sqlite_datareader.GetString(idx++);
                 waveform.Description = sqlite_datareader.GetString(idx++);
-                waveform.CreatedWhen = Convert.ToDateTime(sqlite_datareader.GetString(idx++));
+                waveform.CreatedWhen = ParseCreatedWhen(sqlite_datareader.GetString(idx++));
                 waveform.ChannelName = sqlite_datareader.GetString(idx++);
                 waveform.RowId = rowId++;
                 waveform.UserDefinedProperties = new List<WaveformPropertyValue>();
@@ -800,7 +822,7 @@ namespace WeldMonitorCommonClasses.Model.DataAccess
                 waveform.DbGuid = Guid.Parse(sqlite_datareader.GetString(idx++));
                 waveform.Id = sqlite_datareader.GetString(idx++);
                 waveform.Description = sqlite_datareader.GetString(idx++);
-                waveform.CreatedWhen = Convert.ToDateTime(sqlite_datareader.GetString(idx++));
+                waveform.CreatedWhen = ParseCreatedWhen(sqlite_datareader.GetString(idx++));
                 waveform.ChannelName = sqlite_datareader.GetString(idx++);
                 // A single result is always row 0.
                 waveform.RowId = 0;
