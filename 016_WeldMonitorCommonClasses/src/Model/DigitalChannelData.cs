@@ -90,9 +90,16 @@ namespace WeldMonitorCommonClasses.Model
 
         public void AddDataValue(uint dataValue, int dataPointNumber)
         {
-            // Convert.ToUInt16 throws OverflowException for values above 65535, whatever the array
-            // type.
-            Data[dataPointNumber] = Convert.ToUInt16(dataValue);
+            // Convert.ToUInt16 throws OverflowException for values above 65535 when Data is a
+            // ushort[].
+            if (Data is uint[])
+            {
+                Data[dataPointNumber] = dataValue;
+            }
+            else
+            {
+                Data[dataPointNumber] = Convert.ToUInt16(dataValue);
+            }
         }
     }
 }
