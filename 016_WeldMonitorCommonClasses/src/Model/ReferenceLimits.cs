@@ -59,9 +59,9 @@ namespace WeldMonitorCommonClasses.Model
             rl.RefLimitsItem = RefLimitsItem.Copy();
             rl.RefLimitsWeldment = RefLimitsWeldment.Copy();
             rl.RefLimitsDevice = RefLimitsDevice.Copy();
-            // Reading RefList here can trigger the storage load. The copy's own getter also loads
-            // by the copied DbGuid before adding, so with a saved DbGuid the stored entries may
-            // appear twice.
+            // Reading RefList here can trigger the storage load. The copy starts from an empty,
+            // already loaded list, so its own getter does not query storage before adding.
+            rl.RefList = new List<ReferenceLimit>();
             foreach (ReferenceLimit rb in RefList)
             {
                 rl.RefList.Add(rb);
