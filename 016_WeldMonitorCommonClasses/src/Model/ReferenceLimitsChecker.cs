@@ -134,7 +134,7 @@ namespace WeldMonitorCommonClasses.Model
                         }
                         // The bit stream is checked as a 0/1 signal, so the limits for a digital
                         // channel are compared against 0 and 1.
-                        LimitsCheckDigital(sample, 0, filteredData, null);
+                        LimitsCheckDigital(sample, i, filteredData, null);
                         // Once the weld has failed, the remaining digital channels cannot change
                         // the verdict.
                         if (bOutOfTolerance)
@@ -242,6 +242,10 @@ namespace WeldMonitorCommonClasses.Model
                 {
                     FloatData.Add(new float[sample.ChannelData[channelIndex].Data.Length]);
                 }
+                else
+                {
+                    FloatData.Add(new float[0]);
+                }
             }
 
             // Converts the whole recording in one pass, from sample 0 to DataReadingsCount.
@@ -280,7 +284,7 @@ namespace WeldMonitorCommonClasses.Model
                         }
                         // Digital excursions are OR-ed into the same combined array as the analog
                         // ones. They are not added to ChannelOutOfTolerance.
-                        LimitsCheckDigital(sample, 0, filteredData, outOfTolerance);
+                        LimitsCheckDigital(sample, i, filteredData, outOfTolerance);
                     }
                 }
             }
@@ -301,6 +305,10 @@ namespace WeldMonitorCommonClasses.Model
                 {
                     filteredData.Add(new float[sample.DataReadingsCount]);
                 }
+                else
+                {
+                    filteredData.Add(new float[0]);
+                }
             }
             Parallel.For(0, referenceChannelIndexes.Count, i1 =>
             {
@@ -312,7 +320,7 @@ namespace WeldMonitorCommonClasses.Model
                     // The filter runs in both directions, and the cutoff comes from the channel's
                     // reference entry. The filtered trace, not the raw one, is what gets compared
                     // with the limits.
-                    f.FilterBiDir(FloatData[i1], filteredData[i1], (double)ReferenceLimits.RefList[i1].Filter, Convert.ToInt32(sample.ChannelData[channelIndex].SampleRateInHz));
+                    f.FilterBiDir(FloatData[i1], filteredData[i1], (double)ReferenceLimits.RefList.Find(x => x.ChannelName == sample.ChannelData[channelIndex].Channel.Id).Filter, Convert.ToInt32(sample.ChannelData[channelIndex].SampleRateInHz));
                     LimitsCheck(sample, i1, filteredData[i1], channelIndex, outOfTolerance);
                 }
             });
@@ -326,7 +334,7 @@ namespace WeldMonitorCommonClasses.Model
         /// </summary>
         private void LimitsCheck(Samplev1 sample, int limitsIndex, float[] filteredData, int channelIndex, bool[] outOfTolerance)
         {
-            ReferenceLimit refLim = ReferenceLimits.RefList[limitsIndex];
+            ReferenceLimit refLim = ReferenceLimits.RefList.Find(x => x.ChannelName == sample.ChannelData[channelIndex].Channel.Id);
             if (refLim == null)
             {
                 return;
@@ -439,7 +447,8 @@ namespace WeldMonitorCommonClasses.Model
             {
                 return;
             }
-            sample.ReferenceLimitsCheckResult = ReferenceLimitsCheckResult.WithinLimits;
+            if (findOutOfLimitsOnly)
+                sample.ReferenceLimitsCheckResult = ReferenceLimitsCheckResult.WithinLimits;
             int upperLimitIdx = 0;
             int lowerLimitIdx = 0;
             var upperLimit = refLim.UpperProcessLimit.YValues[upperLimitIdx];
@@ -449,7 +458,7 @@ namespace WeldMonitorCommonClasses.Model
             for (int i2 = 0; i2 < filteredData.Length; i2++)
             {
                 // Sample time in seconds is the index divided by the sample rate.
-                var currentTime = Convert.ToDouble(i2) / Convert.ToDouble(sample.ChannelData[channelIndex].SampleRateInHz);
+                var currentTime = Convert.ToDouble(i2) / Convert.ToDouble(sample.DigitalChannelData[0].SampleRateInHz);
                 if (refLim.UpperLimitSelected)
                 {
                     // Advances through upper segments until the current time falls inside one.
