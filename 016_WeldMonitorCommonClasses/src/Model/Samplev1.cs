@@ -164,8 +164,8 @@ namespace WeldMonitorCommonClasses.Model
                             logger.Error("Unable to convert data.  WordSize = " + WordBytes.ToString());
                         }
 
-                        int cn = startingChannelNumber + (counter) % numberOfChannels;
-                        int dpn = startingDataPointNumber + (counter) / numberOfChannels;
+                        int cn = (startingChannelNumber + counter) % numberOfChannels;
+                        int dpn = startingDataPointNumber + (startingChannelNumber + counter) / numberOfChannels;
                         if (cn < AnalogChannelCount)
                         {
                             if (!ChannelData[cn].Empty)
@@ -190,8 +190,8 @@ namespace WeldMonitorCommonClasses.Model
                 }
                 bufferIndex += buffer.Length;
                 bufferOffset += buffer.Length;
-                channelNumber = startingChannelNumber + bufferLengthInWords % numberOfChannels;
-                dataPointNumber = startingDataPointNumber + bufferLengthInWords / numberOfChannels;
+                channelNumber = (startingChannelNumber + bufferLengthInWords) % numberOfChannels;
+                dataPointNumber = startingDataPointNumber + (startingChannelNumber + bufferLengthInWords) / numberOfChannels;
 
             }
             catch (Exception ex)
