@@ -81,9 +81,9 @@ namespace WeldMonitorCommonClasses.Model
                     // loop through user input values
                     for (int i = 0; i < dlgvm.WaveformPropertyValues.Count; i++)
                     {
-                        // Matches by display name only within the first operation, so display
-                        // names there are expected to be unique and to include every dialog entry.
-                        var theProp = OperationInfo[0].Properties.FirstOrDefault(x => x.Wpv.DisplayName == dlgvm.WaveformPropertyValues[i].DisplayName);
+                        // Matches by display name across all operations, so display names are
+                        // expected to be unique and to include every dialog entry.
+                        var theProp = OperationInfo.SelectMany(o => o.Properties).FirstOrDefault(x => x.Wpv.DisplayName == dlgvm.WaveformPropertyValues[i].DisplayName);
                         theProp.Wpv.PropertyValue = dlgvm.WaveformPropertyValues[i].PropertyValue;
                         // A non-numeric entry leaves value at 0, so counting starts from 0 while
                         // the text is kept as typed.
@@ -322,14 +322,15 @@ namespace WeldMonitorCommonClasses.Model
                     // loop through user input values
                     for (int i = 0; i < dlgvm.WaveformPropertyValues.Count; i++)
                     {
-                        // Writes into the first operation's dictionary only; the indexer adds the
+                        // Writes into the owning operation's dictionary; the indexer adds the
                         // key if it is missing.
-                        returnDictionary.First().Value[dlgvm.WaveformPropertyValues[i].DisplayName] = dlgvm.WaveformPropertyValues[i].PropertyValue;
-                        var theProp = OperationInfo[0].Properties.FirstOrDefault(x => x.Wpv.DisplayName == dlgvm.WaveformPropertyValues[i].DisplayName);
+                        var theProp = RunTimeCwpv.FirstOrDefault(x => x.Wpv.DisplayName == dlgvm.WaveformPropertyValues[i].DisplayName);
+                        var theOd = OperationInfo.First(o => o.Properties.Contains(theProp));
+                        returnDictionary[theOd.OperationGuid][dlgvm.WaveformPropertyValues[i].DisplayName] = dlgvm.WaveformPropertyValues[i].PropertyValue;
                         theProp.Wpv.PropertyValue = dlgvm.WaveformPropertyValues[i].PropertyValue;
                         int.TryParse(dlgvm.WaveformPropertyValues[i].PropertyValue, out int value);
-                        var theWpv = OperationInfo[0].Properties.FirstOrDefault(x => x.Wpv.DisplayName == dlgvm.WaveformPropertyValues[i].DisplayName).Wpv;
-                        OperationInfo[0].Properties.FirstOrDefault(x => x.Wpv.DisplayName == dlgvm.WaveformPropertyValues[i].DisplayName).CurrentValue = value;
+                        var theWpv = theProp.Wpv;
+                        theProp.CurrentValue = value;
                         theWpv.StartingValue = value;
                     }
                 });
