@@ -44,7 +44,7 @@ namespace WeldMonitorCommonClasses
             set
             {
                 _listOfFilters = value;
-                OnPropertyChanged("FilterSet");
+                OnPropertyChanged("ListOfFilters");
             }
         }
 
