@@ -348,10 +348,9 @@ namespace WeldMonitorCommonClasses
             destQeury.IsFilterByWeldmentNumber = srcQuery.IsFilterByWeldmentNumber;
             destQeury.IsSynthetic = srcQuery.IsSynthetic;
             destQeury.ItemNumber = srcQuery.ItemNumber;
-            // The list reference is assigned, not copied. In Clone, the copy and the original hold
-            // the same SampleNames list, so PrepareQuery on either one clears and refills it for
-            // both.
-            destQeury.SampleNames = srcQuery.SampleNames;
+            // The list is copied, so the copy and the original each hold their own SampleNames
+            // list and PrepareQuery on one does not change the other.
+            destQeury.SampleNames = srcQuery.SampleNames == null ? null : new List<string>(srcQuery.SampleNames);
             destQeury.SerialNumber = srcQuery.SerialNumber;
             destQeury.WeldmentNumber = srcQuery.WeldmentNumber;
         }
