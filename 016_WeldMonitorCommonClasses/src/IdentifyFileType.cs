@@ -5,8 +5,7 @@ using WeldMonitorCommonClasses;
 namespace WeldMonitorCommonClasses
 {
     /// <summary>
-    /// Matches file names by extension. Matching is case-insensitive, unlike the exact comparison
-    /// in SimultaneousSampleSetIO.
+    /// Matches file names by extension. Matching is case-insensitive, as in SimultaneousSampleSetIO.
     /// </summary>
     public  class IdentifyFileType
     {

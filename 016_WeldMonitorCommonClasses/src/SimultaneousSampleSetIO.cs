@@ -7,8 +7,8 @@ using System.Windows.Controls;
 namespace WeldMonitorCommonClasses
 {
     /// <summary>
-    /// Chooses a reader from the file extension. The comparison is exact, so ".SSS" or ".TXT" match
-    /// neither branch and the methods return false.
+    /// Chooses a reader from the file extension. The comparison ignores case, so ".SSS" or ".TXT" are
+    /// accepted; any other extension matches neither branch and the methods return false.
     /// </summary>
     public class SimultaneousSampleSetIO
     {
@@ -22,10 +22,10 @@ namespace WeldMonitorCommonClasses
             string extension = Path.GetExtension(filename);
 
             // An unknown extension returns false and leaves ErrorMessage unchanged.
-            if (extension.Equals(".sss"))
+            if (extension.Equals(".sss", StringComparison.OrdinalIgnoreCase))
             {
                 rc = ReadSimultaneousSamplesSetFromBinaryFile(filename, ref samplesSet);
-            } else if (extension.Equals(".txt") || extension.Equals(".csv"))
+            } else if (extension.Equals(".txt", StringComparison.OrdinalIgnoreCase) || extension.Equals(".csv", StringComparison.OrdinalIgnoreCase))
             {
                 // Import throws for a null samplesSet, unlike the binary path, which creates one.
                 rc = SimultaneousSampleSetTextFileIO.Import(filename, ref samplesSet);
@@ -40,11 +40,11 @@ namespace WeldMonitorCommonClasses
 
             string extension = Path.GetExtension(filename);
 
-            if (extension.Equals(".sss"))
+            if (extension.Equals(".sss", StringComparison.OrdinalIgnoreCase))
             {
                 rc = ReadSimultaneousSamplesSetFromBinaryFile(filename, ref samplesSet);
             }
-            else if (extension.Equals(".txt") || extension.Equals(".csv"))
+            else if (extension.Equals(".txt", StringComparison.OrdinalIgnoreCase) || extension.Equals(".csv", StringComparison.OrdinalIgnoreCase))
             {
                 rc = SimultaneousSampleSetTextFileIO.Import(filename, ref samplesSet);
             }
