@@ -7,6 +7,7 @@ using WeldMonitorCommonClasses;
 using System;
 using System.Security.Cryptography;
 using System.ComponentModel;
+using System.Globalization;
 namespace WeldMonitorCommonClasses
 {
     /// <summary>
@@ -149,8 +150,8 @@ namespace WeldMonitorCommonClasses
                     DateTime now = DateTime.Now;
                     bool canRead = false;
 
-                    // The types of all channels are decided from column 1 alone.
-                    if (channelTypes[1].Equals(typeof(int)))
+                    // All channels are read as double if any data column holds a decimal.
+                    if (channelTypes[1].Equals(typeof(int)) && !channelTypes.Skip(1).Contains(typeof(double)))
                     {
                         List<List<ushort>> columnData = new List<List<ushort>>();
                         canRead = ReadColumns<ushort>(file, dataChannelNames, out columnData);
@@ -165,7 +166,7 @@ namespace WeldMonitorCommonClasses
                             samplesContainer.Add(container);
                         }
                     }
-                    else if (channelTypes[1].Equals(typeof(double)))
+                    else if (channelTypes.Skip(1).Contains(typeof(double)))
                     {
                         
                         List<List<double>> columnData = new List<List<double>>();
@@ -283,9 +284,9 @@ namespace WeldMonitorCommonClasses
                 // Token 0 is the time column; the channels start at token 1.
                 for (int i = 0; i < expectedTokens; i++)
                 {
-                    // Convert.ChangeType uses the current culture, so "1.5" may fail or parse
-                    // differently under a comma-decimal culture.
-                    T valueT = (T)Convert.ChangeType(tkns[i + 1], typeof(T));
+                    // Export writes the machine's decimal separator, a dot or a comma; both are
+                    // read as a dot under the invariant culture.
+                    T valueT = (T)Convert.ChangeType(tkns[i + 1].Replace(',', '.'), typeof(T), CultureInfo.InvariantCulture);
                     columnData[i].Add(valueT);
                 }
 
@@ -397,9 +398,9 @@ namespace WeldMonitorCommonClasses
                 bool hasNumbers = tokens[i].Any(c => char.IsDigit(c));
                 bool hasLetters = tokens[i].Any(c => char.IsLetter(c));
 
-                // A token with a dot and digits but no letters is a double,
+                // A token with a dot or comma and digits but no letters is a double,
                 // digits without letters is an integer, anything with letters is categorical.
-                bool isDouble = tokens[i].Contains(".") & hasNumbers & !hasLetters;
+                bool isDouble = (tokens[i].Contains(".") || tokens[i].Contains(",")) & hasNumbers & !hasLetters;
                 // A token with no digits and no letters, such as "-", adds no entry, and the type
                 // list then becomes shorter than the token list.
                 bool isCategorical = hasLetters;
