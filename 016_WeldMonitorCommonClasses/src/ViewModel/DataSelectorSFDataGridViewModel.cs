@@ -155,7 +155,7 @@ namespace WeldMonitorCommonClasses.ViewModel
                     }
 
                     // False during construction, when allSamples is not loaded yet.
-                    if (initialized) // just avoids multiple updates on initialization
+                    if (initialized && dateRangeChecked) // just avoids multiple updates on initialization
                     {
                         UpdateStartEndDates();
                         GetFilteredSampleList();
@@ -184,7 +184,7 @@ namespace WeldMonitorCommonClasses.ViewModel
                 {
                     customStartDate = value;
 
-                    if (initialized) // just avoids multiple updates on initialization
+                    if (initialized && dateRangeChecked) // just avoids multiple updates on initialization
                     {
                         UpdateStartEndDates();
                         GetFilteredSampleList();
@@ -203,7 +203,7 @@ namespace WeldMonitorCommonClasses.ViewModel
                 {
                     customEndDate = value;
 
-                    if (initialized)
+                    if (initialized && dateRangeChecked)
                     {
                         UpdateStartEndDates();
                         GetFilteredSampleList();
@@ -738,7 +738,7 @@ namespace WeldMonitorCommonClasses.ViewModel
                 CustomStartDate = SavedDataSelector.CustomStartDate;
                 CustomEndDate = SavedDataSelector.CustomEndDate;
 
-                for (int i = 0; i < FilteredSampleList.Count; i++)
+                for (int i = 0; i < FilteredSampleList.Count && i < SavedDataSelector.RowSelected.Count; i++)
                 {
                     FilteredSampleList[i].Selected = SavedDataSelector.RowSelected[i];
                 }
