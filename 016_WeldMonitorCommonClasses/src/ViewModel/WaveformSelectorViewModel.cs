@@ -641,7 +641,9 @@ namespace WeldMonitorCommonClasses.ViewModel
                      dv = da.GetSingleWaveformHeaderInfoOnly(g);
                 }
                 
-                waveforms.Add(dv);
+                // The database lookup gives an empty DataVector when no row has this guid.
+                if (dv != null && dv.DbGuid == g)
+                    waveforms.Add(dv);
             }
             if (waveforms.Count > 0)
             {
