@@ -149,7 +149,8 @@ namespace WeldMonitorCommonClasses.Views
             // can refer to them.
             foreach (GridTextColumn col in model.UserDefinedPropertyColumns)
             {
-                this.dataGrid.Columns.Add(col);
+                if (!this.dataGrid.Columns.Contains(col))
+                    this.dataGrid.Columns.Add(col);
             }
 
 
