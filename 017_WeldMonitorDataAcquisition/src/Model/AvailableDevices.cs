@@ -26,7 +26,7 @@ namespace WeldMonitorDataAcquisition.Model
         public Thread GetConnectedDevicesThread;
         public event EventHandler ZeroConfDevicesChanged;
 
-        private List<ZeroConfDeviceInfo> TempDevices;
+        private List<ZeroConfDeviceInfo> TempDevices = new List<ZeroConfDeviceInfo>();
         public bool endThread = false;
         /// <summary>
         /// Sets endThread before aborting so a loop that is not aborted still leaves after its
@@ -76,7 +76,7 @@ namespace WeldMonitorDataAcquisition.Model
                                                     {   // anything missing from ZeroConfDevices remove
                                                         // Devices no longer advertised are dropped. If the
                                                         // laser probe failed on its first run, TempDevices
-                                                        // is still null and this throws.
+                                                        // is still empty.
                                                         int count = ZeroConfDevices.RemoveAll(x => !TempDevices.Exists(x1 => x.Id == x1.Id));
                                                         if (count > 0)
                                                         {
@@ -280,8 +280,7 @@ namespace WeldMonitorDataAcquisition.Model
                     dev.RsaKeyLaser = keyString;
                     dev.SupportsBonjour = true;
 
-                    // Throws if TempDevices is null because no laser probe has succeeded yet. The
-                    // exception is caught and logged.
+                    // Finds nothing if TempDevices is empty because no laser probe has succeeded yet.
                     ZeroConfDeviceInfo zCDev = TempDevices.Find(x => x.Id == dev.Id);
 
                     if (zCDev != null)
