@@ -113,11 +113,11 @@ namespace WeldMonitorDataAcquisition.Model
 
                 if (ReferenceLimitsChecker.IsWithinTolerance == true)
                 {
-                    this.WeldMonitorState.weldMonitorHardwareInterface.WeldMonitorSignalInterface.SignalOff();
+                    this.WeldMonitorState.weldMonitorHardwareInterface.WeldMonitorSignalInterface?.SignalOff();
                 }
                 else
                 {
-                    this.WeldMonitorState.weldMonitorHardwareInterface.WeldMonitorSignalInterface.SignalOn();
+                    this.WeldMonitorState.weldMonitorHardwareInterface.WeldMonitorSignalInterface?.SignalOn();
                 }
             }
 
@@ -153,7 +153,7 @@ namespace WeldMonitorDataAcquisition.Model
 
         public void SaveChannelDataAsync(Samplev1 sample)
         {
-            Task.Run(() => SaveChannelData(sample));
+            Task.Run(() => SaveChannelData(sample)).ContinueWith(t => logger.Error("Saving sample data failed: " + t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void SaveChannelData(Samplev1 sample)
