@@ -434,32 +434,38 @@ namespace WeldMonitorDataAcquisition.Model
         /// </summary>
         private void DataAcquisitionStartedHandler(object sender, EventArgs e)
         {
-            DataAcquisitionStarted(this, EventArgs.Empty);
+            if (DataAcquisitionStarted != null)
+                DataAcquisitionStarted(this, EventArgs.Empty);
         }
 
         private void HeaderReceived1(object sender, EventArgs e)
         {
-            HeaderReceived(this, e);
+            if (HeaderReceived != null)
+                HeaderReceived(this, e);
         }
 
         private void DataReceived1(object sender, EventArgs e)
         {
-            DataReceived(this, e);
+            if (DataReceived != null)
+                DataReceived(this, e);
         }
 
         private void EndOfSample1(object sender, EventArgs e)
         {
-            EndOfSample(this, e);
+            if (EndOfSample != null)
+                EndOfSample(this, e);
         }
 
         private void DataAcquisitionStopped1(object sender, EventArgs e)
         {
-            DataAcquisitionStopped(this, e);
+            if (DataAcquisitionStopped != null)
+                DataAcquisitionStopped(this, e);
         }
 
         private void DataAcquisitionError1(object sender, EventArgs e)
         {
-            DataAcquisitionError(this, e);
+            if (DataAcquisitionError != null)
+                DataAcquisitionError(this, e);
         }
 
         public event EventHandler DeviceNameListChanged;
