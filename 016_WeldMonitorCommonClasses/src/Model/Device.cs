@@ -49,6 +49,10 @@ namespace WeldMonitorCommonClasses.Model
             device.MessageIpAddress = MessageIpAddress;
             device.MessageIpPort = MessageIpPort;
             device.UserName = UserName;
+            device.CommandIpAddress = CommandIpAddress;
+            device.CommandIpPort = CommandIpPort;
+            device.SupportsBonjour = SupportsBonjour;
+            device.ManuallyEntered = ManuallyEntered;
             device.RsaKeyLaser = RsaKeyLaser; 
             
             return device;
