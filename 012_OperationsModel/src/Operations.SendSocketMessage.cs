@@ -150,10 +150,10 @@ namespace Operations.Model
             try
             {
                 // Format is fields separated by '|', each as "contents;freeText". A missing key or
-                // a field without ';' gives an empty field list, so messages are then empty
-                // strings.
+                // a field without ';' is reported and gives an empty field list, so messages are
+                // then empty strings.
                 string sf = parameters["MessageFields"];
-                List<string> fields = sf.Split('|').ToList();
+                List<string> fields = sf.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 MessageFields = new List<OutputMessage>();
                 foreach (string f in fields)
                 {
@@ -164,8 +164,10 @@ namespace Operations.Model
                     MessageFields.Add(om);
                 }
             }
-            catch
+            catch (Exception e)
             {
+                logger.Error(e);
+                ProcessMessage("Error from " + GetType().Name + ".  Invalid MessageFields parameter.");
                 MessageFields = new List<OutputMessage>();
             }
         }
