@@ -85,6 +85,7 @@ namespace Operations.Model
                     catch (Exception e)
                     {
                         logger.Error(e);
+                        throw;
                     }
                 }));
                 // Drawing has already been attempted by this point; the exception is thrown only
@@ -103,7 +104,7 @@ namespace Operations.Model
                 {
                     ProcessMessage(GetType().Name + ".  No waveforms provided.");
                 }
-                else if (PlotWindow == null)
+                else if (PlotWindow == null && Gcvm == null)
                 {
                     logger.Error("Plot window is null");
                     ProcessMessage(GetType().Name + ".  Plot window open error.");
