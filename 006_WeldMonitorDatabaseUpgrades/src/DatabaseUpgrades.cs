@@ -2071,10 +2071,7 @@ namespace WeldMonitorDatabaseUpgrades
                         int ix = 0;
 
                         dataVector.DbGuid = System.Guid.Parse(rdr.GetString(ix++));
-                        // Convert.ToDateTime parses the stored text with the current culture. A
-                        // CreatedWhen written under a different date format can throw, or can
-                        // parse to another date.
-                        dataVector.CreatedWhen = System.Convert.ToDateTime(rdr.GetString(ix++));
+                        dataVector.CreatedWhen = WeldMonitorCommonClasses.Model.DataAccess.DataAccessor.ParseCreatedWhen(rdr.GetString(ix++));
                         // Ticks counts 100-ns intervals since 0001-01-01. Later times always give
                         // larger numbers, so ordering and range queries on CreatedWhenInt follow
                         // the time order.
