@@ -53,6 +53,17 @@ namespace WeldMonitor.Tests
             }
         }
 
+        // Before a device is picked the layer has none: a start and a settings check return.
+        [Fact]
+        public void WithoutADeviceStartDoesNothingAndNoSettingsMatch()
+        {
+            using (var dal = new DataAcquisitionLayer.Model.DataAcquisitionLayer())
+            {
+                dal.StartDataAcquisition();
+                Assert.False(dal.AreDeviceSettingsEqual("", "127.0.0.1", "5000"));
+            }
+        }
+
         [Fact]
         public void J07_MalformedChannelHeaderEndsInTheLayersErrorPath()
         {
