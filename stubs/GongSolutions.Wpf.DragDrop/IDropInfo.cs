@@ -1,5 +1,5 @@
 // Stand-in for GongSolutions.Wpf.DragDrop.IDropInfo (GongSolutions.Wpf.DragDrop package): only the
-// drop effect 010 sets.
+// drop effect FileExplorerUserControl sets.
 using System.Windows;
 
 namespace GongSolutions.Wpf.DragDrop

@@ -1,5 +1,5 @@
 // Stand-in for GongSolutions.Wpf.DragDrop.IDropTarget (GongSolutions.Wpf.DragDrop package): the
-// drop handler interface 010 implements. Nothing attaches it (010's XAML sets no dd:DragDrop.*).
+// drop handler interface FileExplorerUserControl implements. Nothing attaches it (FileExplorerUserControl's XAML sets no dd:DragDrop.*).
 namespace GongSolutions.Wpf.DragDrop
 {
     public interface IDropTarget

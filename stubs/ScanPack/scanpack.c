@@ -1,12 +1,12 @@
 /*
  * Stand-in for the scanner SDK native libraries ScanPack.dll and LaserLib.dll / LaserLIB.dll
- * (named by 009 ScanPackHelper's DllImports). It exports only the calls that 011 BelneDex's
- * LaserDiscoveryCtrl makes through 009, with the C# signatures' layouts.
+ * (named by ScanPackHelper ScanPackHelper's DllImports). It exports only the calls that BelneDex BelneDex's
+ * LaserDiscoveryCtrl makes through ScanPackHelper, with the C# signatures' layouts.
  *
  * The scanners it reports are named by the environment variable SCANPACK_SCANNERS, a comma
  * separated list (e.g. SCANPACK_SCANNERS="scanner-1,scanner-2"). A scanner's sync domain
  * handle is its position in that list plus one. Lock state is held here, per process.
- * Return codes are 009's SPK_RC values.
+ * Return codes are ScanPackHelper's SPK_RC values.
  */
 #include <stdint.h>
 #include <stdio.h>

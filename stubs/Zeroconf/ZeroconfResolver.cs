@@ -1,5 +1,5 @@
 // Stand-in for the Zeroconf NuGet package's resolver API (ZeroconfResolver.ResolveAsync, IZeroconfHost,
-// IService), written for this project from what 005 EVRARIAZeroConfDevices calls. It browses DNS-SD
+// IService), written for this project from what DataAcquisitionLayerModel EVRARIAZeroConfDevices calls. It browses DNS-SD
 // over mDNS: one PTR query for the service type to 224.0.0.251:5353, then every response heard on
 // that multicast group during the scan time is read (PTR -> instance, SRV -> host name,
 // TXT -> properties, A -> IPv4 address). IPv4 only; the query leaves by the route for 224.0.0.251.

@@ -9,7 +9,7 @@ using Xunit;
 namespace WeldMonitor.Tests
 {
     /// <summary>
-    /// 005's device layer as the program's start uses it (J05, J06, J07), with device simulators on
+    /// DataAcquisitionLayerModel's device layer as the program's start uses it (J05, J06, J07), with device simulators on
     /// 127.0.0.1 and mDNS responders on this machine (multicast route on lo, see .ci/run).
     /// </summary>
     [Collection("DataAcquisitionLayer")]

@@ -1,4 +1,4 @@
-// Test helper: stands in for the data port of a device that 005's TcpIpInterface reads. It listens on
+// Test helper: stands in for the data port of a device that DataAcquisitionLayerModel's TcpIpInterface reads. It listens on
 // 127.0.0.1; on every connection it accepts it writes the given blocks 300 ms apart (less than the
 // reader's 1 s read timeout) and then closes the connection. The connection the layer opens only to
 // see whether the port answers gets the same blocks and drops them.
@@ -37,7 +37,7 @@ sealed class DeviceSimulator : IDisposable
     }
 
     /// <summary>
-    /// One sample in the layout 005's DataParser reads, 16-bit words: the sample header (size 36),
+    /// One sample in the layout DataAcquisitionLayerModel's DataParser reads, 16-bit words: the sample header (size 36),
     /// one header per analog channel (scale 0.5, offset 0, units "V", unsigned), one digital channel
     /// header, then the readings interleaved: each reading holds the analog words and then the
     /// digital word.
