@@ -1,4 +1,4 @@
-// Example for J28: a form hosting BelneDex's LaserDiscoveryCtrl. Under Mono the scanner SDK is the
+// Example: a form hosting BelneDex's LaserDiscoveryCtrl. Under Mono the scanner SDK is the
 // stand-in in stubs/ScanPack, which reports the scanners named in SCANPACK_SCANNERS.
 // With --exit-after-list it prints the listed scanners and closes.
 using System;

@@ -9,14 +9,14 @@ using Xunit;
 namespace WeldMonitor.Tests
 {
     /// <summary>
-    /// DataAcquisitionLayerModel's device layer as the program's start uses it (J05, J06, J07), with device simulators on
+    /// DataAcquisitionLayerModel's device layer as the program's start uses it, with device simulators on
     /// 127.0.0.1 and mDNS responders on this machine (multicast route on lo, see .ci/run).
     /// </summary>
     [Collection("DataAcquisitionLayer")]
     public class DataAcquisitionLayerTests
     {
         [Fact]
-        public void J07_AcquiresTwoSamplesInOrderAndDecodesTheirChannels()
+        public void AcquiresTwoSamplesInOrderAndDecodesTheirChannels()
         {
             var readings = new[]
             {
@@ -65,7 +65,7 @@ namespace WeldMonitor.Tests
         }
 
         [Fact]
-        public void J07_MalformedChannelHeaderEndsInTheLayersErrorPath()
+        public void MalformedChannelHeaderEndsInTheLayersErrorPath()
         {
             var bad = DeviceSimulator.Sample(new[] { "Current" }, "Trigger", new[] { new ushort[] { 1, 0 } });
             BitConverter.GetBytes(2u).CopyTo(bad, 36);   // channel header size 2: less than its own size field
@@ -84,7 +84,7 @@ namespace WeldMonitor.Tests
         }
 
         [Fact]
-        public void J06_DeviceIsOfflineUntilSomethingListensOnItsPort()
+        public void DeviceIsOfflineUntilSomethingListensOnItsPort()
         {
             int port = DeviceSimulator.FreePort();
             using (var dal = new DataAcquisitionLayer.Model.DataAcquisitionLayer())
@@ -110,7 +110,7 @@ namespace WeldMonitor.Tests
         static readonly string Laser02 = "Laser02-" + System.Diagnostics.Process.GetCurrentProcess().Id;
 
         [Fact]
-        public void J05_ListsTheDeviceAnnouncedByMdnsAndPicksIt()
+        public void ListsTheDeviceAnnouncedByMdnsAndPicksIt()
         {
             using (var data = new DeviceSimulator(0))
             using (var messages = new DeviceSimulator(0))
@@ -156,7 +156,7 @@ namespace WeldMonitor.Tests
         }
 
         [Fact]
-        public void J05_MergedDeviceInfoKeepsTheTxtValuesOfBothServices()
+        public void MergedDeviceInfoKeepsTheTxtValuesOfBothServices()
         {
             using (new MdnsTestResponder("_ipgos._tcp.local", Laser02, 22, "probe-port=5000", "KEY1=a", "KEY2=b"))
             using (new MdnsTestResponder("_ipglaser._tcp.local", Laser02, 22, "msg_port=5001", "cmd_port=5002", "username=laser", "key1=c"))

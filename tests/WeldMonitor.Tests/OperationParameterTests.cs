@@ -11,7 +11,7 @@ namespace WeldMonitor.Tests
     public class OperationParameterTests
     {
         [Fact]
-        public void J14_OperationParametersAreSetReadBackRefusedOnRepeatAndCleared()
+        public void OperationParametersAreSetReadBackRefusedOnRepeatAndCleared()
         {
             OperationParameterRepository.ClearOperationParameters();
             Assert.True(OperationParameterRepository.SetOperationParameter(0, "Current", "120"));

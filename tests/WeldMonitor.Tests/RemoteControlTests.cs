@@ -18,7 +18,7 @@ namespace WeldMonitor.Tests
     public class RemoteControlTcpTests
     {
         [Fact]
-        public void J18_TcpCommandsSetAndClearOperationParameters()
+        public void TcpCommandsSetAndClearOperationParameters()
         {
             int port = DeviceSimulator.FreePort();
             var services = new Services { CommonMethods = new CommonMethods(new BusinessLogic()), TcpIpServerEnabled = true, TcpIpServerPort = port };
@@ -101,7 +101,7 @@ namespace WeldMonitor.Tests
         }
 
         [Fact]
-        public void J19_DeviceStatusServiceAnswersWhatInstrumentationHolds()
+        public void DeviceStatusServiceAnswersWhatInstrumentationHolds()
         {
             StaticCallbacks.CommonMethods = new CommonMethods(new BusinessLogic());
             var address = "http://127.0.0.1:" + DeviceSimulator.FreePort() + "/weldmonitor";

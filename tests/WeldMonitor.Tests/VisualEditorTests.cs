@@ -7,11 +7,11 @@ namespace WeldMonitor.Tests
 {
     public class VisualEditorTests
     {
-        // J16: a block's settings go into the saved diagram through its view model's SaveParameters;
+        // A block's settings go into the saved diagram through its view model's SaveParameters;
         // the operation reads them at run time and the editor loads them back. A new Set I/O Pin
         // block offers GPO, which makes the operation drive the GPO bit.
         [Fact]
-        public void J16_BlockParametersReachTheOperationAndLoadBack()
+        public void BlockParametersReachTheOperationAndLoadBack()
         {
             Dictionary<string, string> parameters = new SetIoPinViewModel().SaveParameters();
 
