@@ -1,6 +1,6 @@
 namespace OperationsCommon
 {
-    // The selections SelectedOperations.2.cs holds (it imports this namespace). Nothing reads a
+    // The selections SelectedOperations.Selections.cs holds (it imports this namespace). Nothing reads a
     // member of them, so they carry none.
     public class ComputeOperation { }
     public class Interface { }
