@@ -129,10 +129,10 @@ namespace DataAcquisitionLayer.Model
             {
                 sftpc.DownloadFile(DictionaryFullPathOnInterfaceBox, dictFile);
             }
-            catch(Exception l1e)
+            catch(Exception ex)
             {
                 logger.Error("Error copying dictionary file " + DictionaryFullPathOnInterfaceBox);
-                logger.Error(l1e.Message);
+                logger.Error(ex.Message);
             }
             if(dictFile.Length <= 0)
             {

@@ -289,10 +289,10 @@ namespace WeldMonitorCommonClasses
         /// Same as FillInMembersForUI, but the names come from the given sample sets. Each name is
         /// kept once, in order of first appearance.
         /// </summary>
-        public void FillInMembersForUI1(BindingList<SimultaneousSamplesSet> blsss)
+        public void FillInMembersForUI1(BindingList<SimultaneousSamplesSet> sampleSets)
         {
             _possibleChannelNames = new List<string>();
-            foreach (var sss in blsss)
+            foreach (var sss in sampleSets)
             {
                 foreach (var samples in sss.ListOfSamples)
                 {
@@ -335,24 +335,24 @@ namespace WeldMonitorCommonClasses
         /// Copies only the query criteria. GUID, IsFilterByGUID, PossibleChannelNames and the
         /// checkbox collection are not copied.
         /// </summary>
-        static private void MemberwiseCopy(IDBQuery srcQuery, IDBQuery destQeury)
+        static private void MemberwiseCopy(IDBQuery srcQuery, IDBQuery destQuery)
         {
-            destQeury.IsFilterBySampleSet = srcQuery.IsFilterBySampleSet;
-            destQeury.EndPeriod = srcQuery.EndPeriod;
-            destQeury.StartPeriod = srcQuery.StartPeriod;
-            destQeury.IsFilterByDate = srcQuery.IsFilterByDate;
-            destQeury.IsFilterByItemNumber = srcQuery.IsFilterByItemNumber;
-            destQeury.IsFilterBySampleNames = srcQuery.IsFilterBySampleNames;
-            destQeury.IsFilterBySerialNumber = srcQuery.IsFilterBySerialNumber;
-            destQeury.IsFilterByType = srcQuery.IsFilterByType;
-            destQeury.IsFilterByWeldmentNumber = srcQuery.IsFilterByWeldmentNumber;
-            destQeury.IsSynthetic = srcQuery.IsSynthetic;
-            destQeury.ItemNumber = srcQuery.ItemNumber;
+            destQuery.IsFilterBySampleSet = srcQuery.IsFilterBySampleSet;
+            destQuery.EndPeriod = srcQuery.EndPeriod;
+            destQuery.StartPeriod = srcQuery.StartPeriod;
+            destQuery.IsFilterByDate = srcQuery.IsFilterByDate;
+            destQuery.IsFilterByItemNumber = srcQuery.IsFilterByItemNumber;
+            destQuery.IsFilterBySampleNames = srcQuery.IsFilterBySampleNames;
+            destQuery.IsFilterBySerialNumber = srcQuery.IsFilterBySerialNumber;
+            destQuery.IsFilterByType = srcQuery.IsFilterByType;
+            destQuery.IsFilterByWeldmentNumber = srcQuery.IsFilterByWeldmentNumber;
+            destQuery.IsSynthetic = srcQuery.IsSynthetic;
+            destQuery.ItemNumber = srcQuery.ItemNumber;
             // The list is copied, so the copy and the original each hold their own SampleNames
             // list and PrepareQuery on one does not change the other.
-            destQeury.SampleNames = srcQuery.SampleNames == null ? null : new List<string>(srcQuery.SampleNames);
-            destQeury.SerialNumber = srcQuery.SerialNumber;
-            destQeury.WeldmentNumber = srcQuery.WeldmentNumber;
+            destQuery.SampleNames = srcQuery.SampleNames == null ? null : new List<string>(srcQuery.SampleNames);
+            destQuery.SerialNumber = srcQuery.SerialNumber;
+            destQuery.WeldmentNumber = srcQuery.WeldmentNumber;
         }
 
         /// <summary>

@@ -188,9 +188,9 @@ namespace WeldMonitorCommonClasses
             // Starting at 0 means an all-negative or empty signal reports 0, not its true maximum.
             double maxSample = 0;
 
-            int foo = samples.Length;
+            int sampleCount = samples.Length;
 
-            for (int k = 0; k < foo; k++)
+            for (int k = 0; k < sampleCount; k++)
             {
                 if (samples[k] > maxSample)
                 {

@@ -132,7 +132,7 @@ namespace WeldMonitorCommonClasses
                 List<string> dataChannelNames = new List<string>();
                 // Requires at least two type entries, column 0 for time and column 1 for the first
                 // channel. Otherwise this throws.
-                var foo = channelTypes[1];
+                _ = channelTypes[1];
 
 
                 {

@@ -20,10 +20,10 @@ namespace WeldMonitorAnalysis.Model
         /// One sample value paired with the index it came from, so the index survives sorting by
         /// value.
         /// </summary>
-        public class Ddata
+        public class IndexedValue
         {
-          public float ffloat;
-          public int iindex;
+          public float Value;
+          public int Index;
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace WeldMonitorAnalysis.Model
         {
             // Point-wise max across all traces, then each point is raised to the largest value
             // within segmentSize points of it (see FillMaxData).
-            List<Ddata> datalist = new List<Ddata>();
+            List<IndexedValue> datalist = new List<IndexedValue>();
 
             XyDataSeries<float, float> upperLimit = filteredData[0].Clone() as XyDataSeries<float, float>;
             int valuesCount = upperLimit.Count;
@@ -230,30 +230,30 @@ namespace WeldMonitorAnalysis.Model
         }
         /// <summary>
         /// Visits points from largest to smallest value. Each one writes its value into the indices
-        /// iindex - segmentSize up to iindex + segmentSize (end exclusive) that no larger value has
+        /// Index - segmentSize up to Index + segmentSize (end exclusive) that no larger value has
         /// claimed yet. The result is roughly a max over a window of 2 * segmentSize points. For
         /// example, with segmentSize 3 and the peak at index 10, indices 7 to 12 take the peak
         /// value. The next largest value at index 14 then fills only 13 to 16.
         /// </summary>
         public void FillMaxData(IList<float> YValuesOrig, IList<float> YValues, int startPoint, int endPoint, int segmentSize)
         {
-            List<Ddata> datalist = new List<Ddata>();
+            List<IndexedValue> datalist = new List<IndexedValue>();
             List<Sequence> seqlist = new List<Sequence>();
 
             for (int xx = startPoint; xx < endPoint; xx++)
             {
-                Ddata ddd = new Ddata();
-                ddd.ffloat = YValuesOrig[xx];
-                ddd.iindex = xx;
-                datalist.Add(ddd);
+                IndexedValue indexedValue = new IndexedValue();
+                indexedValue.Value = YValuesOrig[xx];
+                indexedValue.Index = xx;
+                datalist.Add(indexedValue);
             }
             // The sort runs on a task but is awaited at once, so the rest of the method always
             // sees the sorted list. An empty range makes the next lines throw.
             Task.Factory.StartNew(() => { datalist.Sort(MaxCompare); }).Wait();
 
-            var first = datalist[0].ffloat;
-            var middle = datalist[datalist.Count / 2].ffloat;
-            var last = datalist[datalist.Count - 1].ffloat;
+            var first = datalist[0].Value;
+            var middle = datalist[datalist.Count / 2].Value;
+            var last = datalist[datalist.Count - 1].Value;
 
             int fillCounter = 0;
 
@@ -265,15 +265,15 @@ namespace WeldMonitorAnalysis.Model
                 {
                     break;
                 }
-                Ddata firstValue = datalist[xx];
+                IndexedValue firstValue = datalist[xx];
 
-                var iStart = firstValue.iindex - segmentSize;
+                var iStart = firstValue.Index - segmentSize;
                 if (iStart < startPoint)
                 {
                     iStart = startPoint;
                 }
 
-                var iEnd = firstValue.iindex + segmentSize;
+                var iEnd = firstValue.Index + segmentSize;
                 // endPoint is exclusive, so clamping iEnd to it keeps the fill inside the range.
                 if (iEnd > endPoint)
                 {
@@ -308,24 +308,24 @@ namespace WeldMonitorAnalysis.Model
                 {
                     for (var ii = iStart; ii < iEnd; ii++)
                     {
-                        YValues[ii] = firstValue.ffloat;
+                        YValues[ii] = firstValue.Value;
                         fillCounter++;
                     }
                     // save this sequence, sort and delete redundant segments
-                    Sequence sssq = new Sequence();
-                    sssq.startIndex = iStart;
-                    sssq.endIndex = iEnd;
+                    Sequence sequence = new Sequence();
+                    sequence.startIndex = iStart;
+                    sequence.endIndex = iEnd;
 
-                    seqlist.Add(sssq);
+                    seqlist.Add(sequence);
 
                     // sort by startIndex
                     seqlist.Sort(delegate (Sequence s1, Sequence s2) { if (s1 != null || s2 != null) { if (s1 != null) { if (s2 != null) { return s1.startIndex.CompareTo(s2.startIndex); } else { return 1; } } else { return -1; } } else { return 0; } });
 
-                    int lenn = seqlist.Count;
+                    int sequenceCount = seqlist.Count;
                     // Joins runs where one ends exactly where the next begins, keeping seqlist
                     // short. Removing an element shifts the list, so the bound is rechecked
                     // against the current Count.
-                    for (int ccc = 0; ccc < lenn; ccc++)
+                    for (int ccc = 0; ccc < sequenceCount; ccc++)
                     {
                         if (ccc < seqlist.Count - 1)
                         {
@@ -348,7 +348,7 @@ namespace WeldMonitorAnalysis.Model
         /// Sorts in descending order of value, so the largest samples claim their neighbourhoods
         /// first.
         /// </summary>
-        public int MaxCompare(Ddata d1, Ddata d2)
+        public int MaxCompare(IndexedValue d1, IndexedValue d2)
         {
             try
             {
@@ -366,12 +366,11 @@ namespace WeldMonitorAnalysis.Model
                 }
                 else
                 {
-                    return d2.ffloat.CompareTo(d1.ffloat);
+                    return d2.Value.CompareTo(d1.Value);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var ddd = ex.Message;
             }
             return 0;
         }
@@ -654,7 +653,7 @@ namespace WeldMonitorAnalysis.Model
         //
         public XyDataSeries<float, float> FindMinValuesSlidev3(List<XyDataSeries<float, float>> filteredData, int segmentSize)
         {
-            List<Ddata> datalist = new List<Ddata>();
+            List<IndexedValue> datalist = new List<IndexedValue>();
 
             XyDataSeries<float, float> lowerLimit = filteredData[0].Clone() as XyDataSeries<float, float>;
             int valuesCount = lowerLimit.Count;
@@ -704,21 +703,21 @@ namespace WeldMonitorAnalysis.Model
         /// </summary>
         public void FillMinData(IList<float> YValuesOrig, IList<float> YValues, int startPoint, int endPoint, int segmentSize)
         {
-            List<Ddata> datalist = new List<Ddata>();
+            List<IndexedValue> datalist = new List<IndexedValue>();
             List<Sequence> seqlist = new List<Sequence>();
 
             for (int xx = startPoint; xx < endPoint; xx++)
             {
-                Ddata ddd = new Ddata();
-                ddd.ffloat = YValuesOrig[xx];
-                ddd.iindex = xx;
-                datalist.Add(ddd);
+                IndexedValue indexedValue = new IndexedValue();
+                indexedValue.Value = YValuesOrig[xx];
+                indexedValue.Index = xx;
+                datalist.Add(indexedValue);
             }
             Task.Factory.StartNew(() => { datalist.Sort(MinCompare); }).Wait();
 
-            var first = datalist[0].ffloat;
-            var middle = datalist[datalist.Count / 2].ffloat;
-            var last = datalist[datalist.Count - 1].ffloat;
+            var first = datalist[0].Value;
+            var middle = datalist[datalist.Count / 2].Value;
+            var last = datalist[datalist.Count - 1].Value;
 
             int fillCounter = 0;
 
@@ -729,15 +728,15 @@ namespace WeldMonitorAnalysis.Model
                 {
                     break;
                 }
-                Ddata firstValue = datalist[xx];
+                IndexedValue firstValue = datalist[xx];
 
-                var iStart = firstValue.iindex - segmentSize;
+                var iStart = firstValue.Index - segmentSize;
                 if (iStart < startPoint)
                 {
                     iStart = startPoint;
                 }
 
-                var iEnd = firstValue.iindex + segmentSize;
+                var iEnd = firstValue.Index + segmentSize;
                 if (iEnd > endPoint)
                 {
                     iEnd = endPoint;
@@ -768,21 +767,21 @@ namespace WeldMonitorAnalysis.Model
                 {
                     for (var ii = iStart; ii < iEnd; ii++)
                     {
-                        YValues[ii] = firstValue.ffloat;
+                        YValues[ii] = firstValue.Value;
                         fillCounter++;
                     }
                     // save this sequence, sort and delete redundant segments
-                    Sequence sssq = new Sequence();
-                    sssq.startIndex = iStart;
-                    sssq.endIndex = iEnd;
+                    Sequence sequence = new Sequence();
+                    sequence.startIndex = iStart;
+                    sequence.endIndex = iEnd;
 
-                    seqlist.Add(sssq);
+                    seqlist.Add(sequence);
 
                     // sort by startIndex
                     seqlist.Sort(delegate (Sequence s1, Sequence s2) { if (s1 != null || s2 != null) { if (s1 != null) { if (s2 != null) { return s1.startIndex.CompareTo(s2.startIndex); } else { return 1; } } else { return -1; } } else { return 0; } });
 
-                    int lenn = seqlist.Count;
-                    for (int ccc = 0; ccc < lenn; ccc++)
+                    int sequenceCount = seqlist.Count;
+                    for (int ccc = 0; ccc < sequenceCount; ccc++)
                     {
                         if (ccc < seqlist.Count - 1)
                         {
@@ -804,7 +803,7 @@ namespace WeldMonitorAnalysis.Model
         /// <summary>
         /// Sorts in ascending order of value, so the smallest samples are placed first.
         /// </summary>
-        public int MinCompare(Ddata d1, Ddata d2)
+        public int MinCompare(IndexedValue d1, IndexedValue d2)
         {
             try
             {
@@ -822,12 +821,11 @@ namespace WeldMonitorAnalysis.Model
                 }
                 else
                 {
-                    return d1.ffloat.CompareTo(d2.ffloat);
+                    return d1.Value.CompareTo(d2.Value);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var ddd = ex.Message;
             }
             return 0;
         }
@@ -909,15 +907,15 @@ namespace WeldMonitorAnalysis.Model
         /// <summary>
         /// Writes index/value pairs as CSV to a fixed path, overwriting any earlier file.
         /// </summary>
-        public void Dump(List<Ddata> datalist)
+        public void Dump(List<IndexedValue> datalist)
         {
             using (var stream = new StreamWriter(@"C:\ProgramData\EVRARIA Photonics\WeldMonitor\datalist.csv"))
             {
                 stream.WriteLine("Index, Value");
-                foreach (Ddata d in datalist)
+                foreach (IndexedValue d in datalist)
                 {
-                    stream.Write(d.iindex.ToString() + ",");
-                    stream.Write(d.ffloat.ToString());
+                    stream.Write(d.Index.ToString() + ",");
+                    stream.Write(d.Value.ToString());
                     stream.WriteLine();
                 }
             }

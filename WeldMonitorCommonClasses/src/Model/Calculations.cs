@@ -9,10 +9,10 @@ namespace WeldMonitorCommonClasses.Model
         /// <summary>
         /// A sample value with its original index, so the index survives sorting.
         /// </summary>
-        class Ddata
+        class IndexedValue
         {
-            public float ffloat;
-            public int iindex;
+            public float Value;
+            public int Index;
         }
 
         /// <summary>
@@ -35,11 +35,11 @@ namespace WeldMonitorCommonClasses.Model
         /// <param name="segmentSize">The size of each segment in the original dataset</param>
         private void FillMaxData(IList<float> YValuesOrig, IList<float> YValues, int startPoint, int endPoint, int segmentSize)
         {
-            List<Ddata> datalist = new List<Ddata>();
+            List<IndexedValue> datalist = new List<IndexedValue>();
             List<Sequence> vs = new List<Sequence>();
             for (int i = startPoint; i < endPoint; i++)
             {
-                datalist.Add(new Ddata() { ffloat = YValuesOrig[i], iindex = i });
+                datalist.Add(new IndexedValue() { Value = YValuesOrig[i], Index = i });
             }
 
             var task = Task.Factory.StartNew(() =>            
@@ -60,9 +60,9 @@ namespace WeldMonitorCommonClasses.Model
                 if (fillcount >= datalist.Count)
                     return;
                 var dt = datalist[di];
-                int startfill = dt.iindex - segmentSize;
+                int startfill = dt.Index - segmentSize;
                 if (startfill < startPoint) startfill = startPoint;
-                int endfill = dt.iindex + segmentSize;
+                int endfill = dt.Index + segmentSize;
                 if (endfill > endPoint) endfill = endPoint;
                 // Clips the new range against filled ranges sorted by start, so slots filled by
                 // larger values are kept.
@@ -92,7 +92,7 @@ namespace WeldMonitorCommonClasses.Model
                     continue;
                 for (int j = startfill; j < endfill; j++)
                 {
-                    YValues[j] = dt.ffloat;
+                    YValues[j] = dt.Value;
                     fillcount++;
                 }
                 vs.Add(new Sequence() { startIndex = startfill, endIndex = endfill });
@@ -135,7 +135,7 @@ namespace WeldMonitorCommonClasses.Model
         }
 
 
-        private int MaxCompare(Ddata d1, Ddata d2)
+        private int MaxCompare(IndexedValue d1, IndexedValue d2)
         {
             int retvalue;
             try
@@ -155,7 +155,7 @@ namespace WeldMonitorCommonClasses.Model
                 else
                 {
                     // Operands reversed to sort in descending order.
-                    retvalue = d2.ffloat.CompareTo(d1.ffloat);
+                    retvalue = d2.Value.CompareTo(d1.Value);
                 }
             }
             catch (Exception)
@@ -177,11 +177,11 @@ namespace WeldMonitorCommonClasses.Model
         /// <param name="segmentSize">The size of each segment in the original dataset</param>
         public void FillMinData(IList<float> YValuesOrig, IList<float> YValues, int startPoint, int endPoint, int segmentSize)
         {
-            List<Ddata> datalist = new List<Ddata>();
+            List<IndexedValue> datalist = new List<IndexedValue>();
             List<Sequence> vs = new List<Sequence>();
             for (int i = startPoint; i < endPoint; i++)
             {
-                datalist.Add(new Ddata() { ffloat = YValuesOrig[i], iindex = i });
+                datalist.Add(new IndexedValue() { Value = YValuesOrig[i], Index = i });
             }
 
             var task = Task.Factory.StartNew(() =>
@@ -198,9 +198,9 @@ namespace WeldMonitorCommonClasses.Model
                 if (fillcount >= datalist.Count)
                     return;
                 var dt = datalist[di];
-                int startfill = dt.iindex - segmentSize;
+                int startfill = dt.Index - segmentSize;
                 if (startfill < startPoint) startfill = startPoint;
-                int endfill = dt.iindex + segmentSize;
+                int endfill = dt.Index + segmentSize;
                 if (endfill > endPoint) endfill = endPoint;
                 for (int vsi = 0; vsi < vs.Count; vsi++)
                 {
@@ -227,7 +227,7 @@ namespace WeldMonitorCommonClasses.Model
                     continue;
                 for (int j = startfill; j < endfill; j++)
                 {
-                    YValues[j] = dt.ffloat;
+                    YValues[j] = dt.Value;
                     fillcount++;
                 }
                 vs.Add(new Sequence() { startIndex = startfill, endIndex = endfill });
@@ -256,7 +256,7 @@ namespace WeldMonitorCommonClasses.Model
             }
         }
 
-        private int MinCompare(Ddata d1, Ddata d2)
+        private int MinCompare(IndexedValue d1, IndexedValue d2)
         {
             int retvalue;
             try
@@ -276,7 +276,7 @@ namespace WeldMonitorCommonClasses.Model
                 else
                 {
                     // Ascending order, so minima are placed first.
-                    retvalue = d1.ffloat.CompareTo(d2.ffloat);
+                    retvalue = d1.Value.CompareTo(d2.Value);
                 }
             }
             catch (Exception)

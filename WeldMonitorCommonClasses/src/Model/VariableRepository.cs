@@ -27,41 +27,41 @@ namespace WeldMonitorCommonClasses.Model
             {
                 if (operationDiagramData.OperationName == "SetVariable")
                 {
-                    Variable var = new Variable();
-                    var.VariableName = operationDiagramData.Parameters["VariableName"];
-                    var.VariableSource = operationDiagramData.Parameters["VariableSource"];
-                    var.OperationParameterId = operationDiagramData.Parameters["OperationParameterId"];
+                    Variable variable = new Variable();
+                    variable.VariableName = operationDiagramData.Parameters["VariableName"];
+                    variable.VariableSource = operationDiagramData.Parameters["VariableSource"];
+                    variable.OperationParameterId = operationDiagramData.Parameters["OperationParameterId"];
 
-                    var.VariablePrompt = operationDiagramData.Parameters["VariablePrompt"];
+                    variable.VariablePrompt = operationDiagramData.Parameters["VariablePrompt"];
 
-                    bool boo;
+                    bool flag;
                     // Text that does not parse as a boolean leaves the flag false.
-                    bool.TryParse(operationDiagramData.Parameters["EnterOnceAtStart"], out boo); 
-                    var.IsEnterOnceAtStartChecked = boo;
+                    bool.TryParse(operationDiagramData.Parameters["EnterOnceAtStart"], out flag); 
+                    variable.IsEnterOnceAtStartChecked = flag;
 
-                    bool.TryParse(operationDiagramData.Parameters["UseSetPropertyInterval"], out boo);
-                    var.IsSetPropertyIntervalChecked = boo;
-                    var.SetPropertyInterval = operationDiagramData.Parameters["SetPropertyInterval"];
+                    bool.TryParse(operationDiagramData.Parameters["UseSetPropertyInterval"], out flag);
+                    variable.IsSetPropertyIntervalChecked = flag;
+                    variable.SetPropertyInterval = operationDiagramData.Parameters["SetPropertyInterval"];
 
                     // AND!!!!!!!!!  Initialize with value
-                    if (var.VariableSource == "Use operation parameter")
+                    if (variable.VariableSource == "Use operation parameter")
                     {
                         // The starting value comes from the entry with the lowest sequence number
                         // for this parameter id.
-                        var key = OperationParameterRepository.GetLowestSequenceNumberForKey(var.OperationParameterId);
-                        var val = OperationParameterRepository.GetKvp(var.OperationParameterId, key);
+                        var key = OperationParameterRepository.GetLowestSequenceNumberForKey(variable.OperationParameterId);
+                        var val = OperationParameterRepository.GetKvp(variable.OperationParameterId, key);
                         int theValue = 0;
                         Int32.TryParse(val, out theValue);
-                        var.VariableValue = theValue;
+                        variable.VariableValue = theValue;
                     }
 
-                    variables.Add(var);
+                    variables.Add(variable);
 
                     // Runtime variables are the same objects as those in the main list, so values
                     // entered in the dialog show up in GetValues.
-                    if (var.VariableSource == "Enter at runtime")
+                    if (variable.VariableSource == "Enter at runtime")
                     {
-                        runTimeVariables.Add(var);
+                        runTimeVariables.Add(variable);
                     }
                 }
             }

@@ -396,16 +396,16 @@ namespace WeldMonitorCommonClasses.ViewModel
                     break;
                 case "This week":
                     {
-                        var dow0 = DateTime.Today.DayOfWeek;
-                        int offset = (int)dow0 - 0;
+                        var dayOfWeek = DateTime.Today.DayOfWeek;
+                        int offset = (int)dayOfWeek - 0;
                         startDate = DateTime.Today - TimeSpan.FromDays(offset);
                         endDate = startDate + TimeSpan.FromDays(6);
                     }
                     break;
                 case "Last week":
                     {
-                        var dow0 = DateTime.Today.DayOfWeek;
-                        int offset = (int)dow0 - 0;
+                        var dayOfWeek = DateTime.Today.DayOfWeek;
+                        int offset = (int)dayOfWeek - 0;
                         startDate = DateTime.Today - TimeSpan.FromDays(offset) - TimeSpan.FromDays(7);
                         endDate = startDate + TimeSpan.FromDays(6);
                     }
@@ -413,8 +413,8 @@ namespace WeldMonitorCommonClasses.ViewModel
                    break;
                 case "Last 4 weeks":
                     {
-                        var dow0 = DateTime.Today.DayOfWeek;
-                        int offset = (int)dow0 - 0;
+                        var dayOfWeek = DateTime.Today.DayOfWeek;
+                        int offset = (int)dayOfWeek - 0;
                         startDate = DateTime.Today - TimeSpan.FromDays(offset) - TimeSpan.FromDays(28);
                         endDate = startDate + TimeSpan.FromDays(27);
                     }
