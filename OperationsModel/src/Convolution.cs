@@ -42,9 +42,7 @@ namespace Operations.Model
                     {
                         // Results are written into the copies, so the input waveforms from
                         // upstream are left untouched.
-                        float[] newData = DataVectors[i].Data;
-                        calcs.FillMaxData(DataVectors1[i].Data, newData, 0, DataVectors1[i].Data.Length, convolutionIntervalPts);
-                        DataVectors[i].Data = newData;
+                        calcs.FillMaxData(DataVectors1[i].Data, DataVectors[i].Data, 0, DataVectors1[i].Data.Length, convolutionIntervalPts);
                     });
                 }
                 else
@@ -53,9 +51,7 @@ namespace Operations.Model
                     {
                         System.Threading.Tasks.Parallel.For(0, DataVectors1.Count, i =>
                         {
-                            float[] newData = DataVectors[i].Data;
                             calcs.FillMinData(DataVectors1[i].Data, DataVectors[i].Data, 0, DataVectors1[i].Data.Length, convolutionIntervalPts);
-                            DataVectors[i].Data = newData;
                         });
                     }
                 }

@@ -33,11 +33,10 @@ namespace Operations.Model
                     DataVectors.Add(dv2);
                 }
                 Parallel.For(0, DataVectors1.Count, i1 => {
-                    int i3 = Convert.ToInt32(i1);
-                    Parallel.For(0, DataVectors1[i3].Data.Length, i2 => {
+                    Parallel.For(0, DataVectors1[i1].Data.Length, i2 => {
                     // Large samples overflow to positive infinity once converted to float, roughly
                     // above 38.5.
-                    DataVectors[i3].Data[i2] = Convert.ToSingle(Math.Pow(10, DataVectors1[i3].Data[i2]));
+                    DataVectors[i1].Data[i2] = Convert.ToSingle(Math.Pow(10, DataVectors1[i1].Data[i2]));
                     });
 
                 });

@@ -27,7 +27,7 @@ namespace Operations.Model
                 inputDataVectors = new List<DataVector>();
                 filteredDataVectors = new List<DataVector>();
                 // inputDataVectors and filteredDataVectors are matched by index; both skip null
-                // vectors alike, so input [i3] pairs with copy [i3].
+                // vectors alike, so input [i1] pairs with copy [i1].
                 foreach (var item in LIDVP)
                 {
                     inputDataVectors.AddRange(item.GetWaveforms().Where(dv => dv != null && dv.Data != null));
@@ -44,13 +44,12 @@ namespace Operations.Model
                 }
                 WeldMonitorCommonClasses.Model.Filter TheFilter = new Filter();
                 Parallel.For(0, filteredDataVectors.Count, i1 => {
-                    int i3 = Convert.ToInt32(i1);
                     // The sample rate is rounded to a whole number of hertz before it is passed to
                     // the filter.
-                    int i4 = Convert.ToInt32(inputDataVectors[i3].DataRateHz);
+                    int i4 = Convert.ToInt32(inputDataVectors[i1].DataRateHz);
                     // Filtered samples are written into the copy's array, leaving the source data
                     // untouched.
-                    TheFilter.FilterBiDir(inputDataVectors[i3].Data, filteredDataVectors[i3].Data, BandWidth, i4);
+                    TheFilter.FilterBiDir(inputDataVectors[i1].Data, filteredDataVectors[i1].Data, BandWidth, i4);
                 });
 
             }

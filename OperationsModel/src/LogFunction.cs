@@ -34,11 +34,10 @@ namespace Operations.Model
                 // Outer loop runs over vectors and inner loop over samples; each index pair writes
                 // a distinct cell, so the parallel writes do not overlap.
                 Parallel.For(0, DataVectors1.Count, i1 => {
-                int i3 = Convert.ToInt32(i1);
-                Parallel.For(0, DataVectors1[i3].Data.Length, i2 => {
+                Parallel.For(0, DataVectors1[i1].Data.Length, i2 => {
                     // Math.Log gives NaN for negative samples and negative infinity for zero, e.g.
                     // 100 becomes 2 and 0.01 becomes -2.
-                    DataVectors[i3].Data[i2] = Convert.ToSingle(Math.Log(DataVectors1[i3].Data[i2], 10));
+                    DataVectors[i1].Data[i2] = Convert.ToSingle(Math.Log(DataVectors1[i1].Data[i2], 10));
                 });
                 
                 });

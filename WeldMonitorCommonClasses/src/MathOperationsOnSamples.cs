@@ -221,16 +221,16 @@ namespace WeldMonitorCommonClasses
                 {
                     for (int index = 0; index < nSamples && set == 1; index++)
                     {
-                        tmpAvgSamples[index] = (double)baseSample.SamplesUInt16[index];
+                        tmpAvgSamples[index] = baseSample.SamplesUInt16[index];
                     }
 
                     // The divisor is the number of sets averaged so far, including the first.
-                    double num = (double)(set + 1);
+                    double num = set + 1;
 
                     for (int index = 0; index < setAnsamples; index++)
                     {
                         //a_target += (a_new - a_target) / total_num
-                        double tmpValue = ((double)listOfSamplesContainers[set].SamplesUInt16[index] - tmpAvgSamples[index]) / num;
+                        double tmpValue = (listOfSamplesContainers[set].SamplesUInt16[index] - tmpAvgSamples[index]) / num;
                         tmpAvgSamples[index] += tmpValue;
                     }
 
@@ -248,7 +248,7 @@ namespace WeldMonitorCommonClasses
                         tmpAvgSamples[index] = baseSample.SamplesDouble[index];
                     }
 
-                    double num = (double)(set + 1);
+                    double num = set + 1;
 
                     for (int index = 0; index < setAnsamples; index++)
                     {

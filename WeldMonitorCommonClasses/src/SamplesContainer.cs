@@ -3,7 +3,7 @@ using System;
 namespace WeldMonitorCommonClasses
 {
     /// <summary>
-    /// Signal plus metadata. SampleType picks the resident array: 2u means SamplesUInt16, 8u means
+    /// Signal plus metadata. SampleType picks the resident array: UINT16 means SamplesUInt16, YDOUBLE means
     /// SamplesDouble. Only the array matching SampleType counts as loaded.
     /// </summary>
     public partial class SamplesContainer : ISamplesContainer
@@ -72,7 +72,7 @@ namespace WeldMonitorCommonClasses
 
             SampleRateInHz = sampleRateInHz;
 
-            SampleType = 2u;
+            SampleType = SampleDataType.UINT16;
 
             // Integer samples over rate give seconds, e.g. 48000 samples at 16000 Hz is 3.0 s. A
             // zero rate gives Infinity or NaN, not an exception, because the division is in
@@ -108,7 +108,7 @@ namespace WeldMonitorCommonClasses
 
             SampleRateInHz = sampleRateInHz;
 
-            SampleType = 2u;
+            SampleType = SampleDataType.UINT16;
 
             DurationInSeconds = (double)nSamples / (double)sampleRateInHz;
 
@@ -152,7 +152,7 @@ namespace WeldMonitorCommonClasses
 
             SampleRateInHz = sampleRateInHz;
 
-            SampleType = 8u;
+            SampleType = SampleDataType.YDOUBLE;
 
             DurationInSeconds = (double)nSamples / (double)sampleRateInHz;
 
@@ -300,7 +300,7 @@ namespace WeldMonitorCommonClasses
             CreationTime = DateTime.Now;
             SampleRateInHz = 0;
             _NSamples = 0;
-            SampleType = 2u;
+            SampleType = SampleDataType.UINT16;
             YMax = 0;
             ItemNumber = "";
             SerialNumber = "";
@@ -318,14 +318,14 @@ namespace WeldMonitorCommonClasses
         {
             bool missing = true;
 
-            if (SampleType == 2u)
+            if (SampleType == SampleDataType.UINT16)
             {
                 if (SamplesUInt16 != null)
                     missing = false;
                
             }
 
-            else if (SampleType == 8u)
+            else if (SampleType == SampleDataType.YDOUBLE)
             {
                 if (SamplesDouble != null)
                     missing = false;
@@ -356,7 +356,7 @@ namespace WeldMonitorCommonClasses
 
             // Releases only the array of the current SampleType. NSamples and duration stay set so
             // the metadata still describes the unloaded signal.
-            if (SampleType == 2u)
+            if (SampleType == SampleDataType.UINT16)
             {
                 if (SamplesUInt16 != null)
                 {
@@ -365,7 +365,7 @@ namespace WeldMonitorCommonClasses
                 }
             }
 
-            else if (SampleType == 8u)
+            else if (SampleType == SampleDataType.YDOUBLE)
             {
                 if (SamplesDouble != null)
                     SamplesDouble = null;

@@ -487,7 +487,7 @@ namespace WeldMonitor.ViewModel
 
                                     _recordingParameters.ConnectionString = ipaddr;
                                     _recordingParameters.ConnectionString2 = ipport;
-                                    _recordingParameters.AnalogDataType = 2;
+                                    _recordingParameters.AnalogDataType = SampleDataType.UINT16;
 
                                     double samplePeriodInSeconds = hdrForWrite.SamplePeriodNs * 1e-9;
                                     double sampleRateInHz = 1.0 / samplePeriodInSeconds;

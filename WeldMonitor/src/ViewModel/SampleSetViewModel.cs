@@ -177,11 +177,10 @@ namespace WeldMonitor.ViewModel
             this.YRange = new DoubleRange(0 - yBorder, yMax + yBorder);
 
             // Convert the channel names range for keeping selected or not into TextPairWithSelectedFlags
-            ObservableCollection<string> tbv = _channelNames;
             foreach (string channelName in samplesSet.ChannelNames)
             {
                 TextPairWithSelectedFlag tpwsf = new TextPairWithSelectedFlag(channelName);
-                tbv.Add(tpwsf.Text1);
+                _channelNames.Add(tpwsf.Text1);
             }
         }
 

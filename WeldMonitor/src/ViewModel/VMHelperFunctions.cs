@@ -28,8 +28,8 @@ namespace WeldMonitor.ViewModel
 
             // SampleType is a bit mask, so each flag is tested separately; if both bits are set,
             // the double data wins.
-            bool dataTypeIsUInt16 = (samples.SampleType & (uint) WeldMonitorCommonClasses.SampleDataType.UINT16) != 0;
-            bool dataTypeIsDouble = (samples.SampleType & (uint) WeldMonitorCommonClasses.SampleDataType.YDOUBLE) != 0;
+            bool dataTypeIsUInt16 = (samples.SampleType & WeldMonitorCommonClasses.SampleDataType.UINT16) != 0;
+            bool dataTypeIsDouble = (samples.SampleType & WeldMonitorCommonClasses.SampleDataType.YDOUBLE) != 0;
 
             int n = samples.NSamples;
             SciChart.Charting.Model.DataSeries.XyDataSeries<float, float> 

@@ -325,13 +325,12 @@ namespace WeldMonitorCommonClasses.Model
                         // Writes into the owning operation's dictionary; the indexer adds the
                         // key if it is missing.
                         var theProp = RunTimeCwpv.FirstOrDefault(x => x.Wpv.DisplayName == dlgvm.WaveformPropertyValues[i].DisplayName);
-                        var theOd = OperationInfo.First(o => o.Properties.Contains(theProp));
-                        returnDictionary[theOd.OperationGuid][dlgvm.WaveformPropertyValues[i].DisplayName] = dlgvm.WaveformPropertyValues[i].PropertyValue;
+                        var owningOperation = OperationInfo.First(o => o.Properties.Contains(theProp));
+                        returnDictionary[owningOperation.OperationGuid][dlgvm.WaveformPropertyValues[i].DisplayName] = dlgvm.WaveformPropertyValues[i].PropertyValue;
                         theProp.Wpv.PropertyValue = dlgvm.WaveformPropertyValues[i].PropertyValue;
                         int.TryParse(dlgvm.WaveformPropertyValues[i].PropertyValue, out int value);
-                        var theWpv = theProp.Wpv;
                         theProp.CurrentValue = value;
-                        theWpv.StartingValue = value;
+                        theProp.Wpv.StartingValue = value;
                     }
                 });
             }
