@@ -3,7 +3,7 @@ using System;
 namespace CriticalMessages.Model
 {
     /// <summary>
-    /// AddDisplayMessage1 prefixes Message with a timestamp in place.
+    /// AddDisplayMessage prefixes Message with a timestamp in place.
     /// </summary>
     public class CriticalUserMessage
     {

@@ -18,7 +18,6 @@ namespace CriticalMessages.Model
         static string criticalTitle;
         static CriticalUserMessageBox criticalUserMessageBox;
         static CriticalUserMessageBoxViewModel criticalUserMessageBoxViewModel;
-        static List<CriticalUserMessage> criticalUserMessageList = new List<CriticalUserMessage>();
         /// <summary>
         /// Holds entries waiting to be moved into the list window; Show empties it after copying.
         /// </summary>
@@ -34,7 +33,7 @@ namespace CriticalMessages.Model
             Show();
         }
 
-        public static void AddDisplayMessage1(CriticalUserMessage criticalUserMessage)
+        public static void AddDisplayMessage(CriticalUserMessage criticalUserMessage)
         {
             // This mutates the caller's object, so passing the same instance twice stacks two
             // timestamps.
@@ -127,7 +126,7 @@ namespace CriticalMessages.Model
                 criticalUserMessageBoxViewModel.Title = criticalTitle;
                 if (!criticalUserMessageBox.IsLoaded)
                 {
-                    criticalUserMessageBox.Loaded += OnLoaded1;
+                    criticalUserMessageBox.Loaded += OnMessageBoxLoaded;
                 }
                 if (!criticalUserMessageBox.IsVisible)
                 {
@@ -192,7 +191,7 @@ namespace CriticalMessages.Model
         }
 
 
-        private static void PositionAndSizeWindow1(Window window)
+        private static void CenterMessageBoxOverMainWindow(Window window)
         {
             if (double.IsNaN(window.Width))
             {
@@ -230,9 +229,9 @@ namespace CriticalMessages.Model
             // - 100 = 350.
             window.Top = top + height / 2 - window.Height /2;
         }
-        private static void OnLoaded1(Object sender, RoutedEventArgs e)
+        private static void OnMessageBoxLoaded(Object sender, RoutedEventArgs e)
         {
-            PositionAndSizeWindow1(criticalUserMessageBox);
+            CenterMessageBoxOverMainWindow(criticalUserMessageBox);
         }
     }
 }
