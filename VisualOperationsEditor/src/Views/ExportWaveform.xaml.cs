@@ -28,11 +28,11 @@ namespace VisualOperationsEditor.Views
             var source = PresentationSource.FromVisual(this);
             // This converts pixels to device-independent units so they match ActualHeight. At 150%
             // scaling, (300,150) becomes (200,100).
-            Point iP = source.CompositionTarget.TransformFromDevice.Transform(startPoint);
+            Point location = source.CompositionTarget.TransformFromDevice.Transform(startPoint);
 
-            iP.Y += this.ActualHeight;
+            location.Y += this.ActualHeight;
 
-            return iP;
+            return location;
         }
     }
 }

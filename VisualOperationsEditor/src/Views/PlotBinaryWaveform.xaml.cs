@@ -27,13 +27,13 @@ namespace VisualOperationsEditor.Views
             Point startPoint = PointToScreen(new Point(0.0, 0.0));
 
             PresentationSource source = PresentationSource.FromVisual(this);
-            Point iP = source.CompositionTarget.TransformFromDevice.Transform(startPoint);
+            Point location = source.CompositionTarget.TransformFromDevice.Transform(startPoint);
 
             // ActualHeight is in device-independent units, so it is added after the conversion:
             // (200,100) with a height of 40 gives (200,140).
-            iP.Y += ActualHeight;
+            location.Y += ActualHeight;
 
-            return iP;
+            return location;
         }
     }
 }

@@ -23,9 +23,9 @@ namespace VisualOperationsEditor.Views
         {
             Point startPoint = PointToScreen(new Point(0.0, 0.0));
             PresentationSource source = PresentationSource.FromVisual(this);
-            Point iP = source.CompositionTarget.TransformFromDevice.Transform(startPoint);
-            iP.Y += ActualHeight;
-            return iP;
+            Point location = source.CompositionTarget.TransformFromDevice.Transform(startPoint);
+            location.Y += ActualHeight;
+            return location;
         }
     }
 }
