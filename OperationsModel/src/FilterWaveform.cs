@@ -26,16 +26,15 @@ namespace Operations.Model
             {
                 inputDataVectors = new List<DataVector>();
                 filteredDataVectors = new List<DataVector>();
-                // inputDataVectors and filteredDataVectors are matched by index; both skip null
-                // vectors alike, so input [i1] pairs with copy [i1].
+                // inputDataVectors and filteredDataVectors are matched by index: each input that
+                // is kept is added with its copy, so input [i1] pairs with copy [i1].
                 foreach (var item in LIDVP)
                 {
-                    inputDataVectors.AddRange(item.GetWaveforms().Where(dv => dv != null && dv.Data != null));
                     foreach (var dataVector in item.GetWaveforms())
                     {
                         if (dataVector != null && dataVector.Data != null)
                         {
-
+                            inputDataVectors.Add(dataVector);
                             DataVector newDataVector = dataVector.CopyForVisualEditor();
 
                             filteredDataVectors.Add(newDataVector);
