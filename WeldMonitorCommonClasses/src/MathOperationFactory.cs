@@ -52,8 +52,7 @@ namespace WeldMonitorCommonClasses
 
 			_mapOfMultiSampleFunctions.Add(mathFuncID++, mathOpContainer);
 
-			// Registered as "Avg" but bound to GetMin.
-			mathOpContainer = new MathOperationContainer(MathOperationsOnSamples.GetMin, mathFuncID, 0.0, "Avg", "Get average of samples. ");
+			mathOpContainer = new MathOperationContainer(MathOperationsOnSamples.GetAvg, mathFuncID, 0.0, "Avg", "Get average of samples. ");
 
 			_mapOfMultiSampleFunctions.Add(mathFuncID++, mathOpContainer);
 

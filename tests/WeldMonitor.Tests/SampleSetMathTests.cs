@@ -7,7 +7,8 @@ namespace WeldMonitor.Tests
 {
     public class SampleSetMathTests
     {
-        // Sets (10, 20), (20, 40) and (30, 60) average to (20, 40), the first point as well.
+        // Sets (10, 20), (20, 40) and (30, 60) average to (20, 40), the first point as well,
+        // through the factory's "Avg" entry (ID 3).
         [Fact]
         public void AverageOfThreeSamplesCountsEachSetOnce()
         {
@@ -17,7 +18,8 @@ namespace WeldMonitor.Tests
                 sets.Add(new SamplesContainer("s", "d", DateTime.Now, new ushort[] { value, (ushort)(2 * value) }, 1000, false));
             }
             SamplesContainer average = null;
-            Assert.True(MathOperationsOnSamples.GetAvg(sets, 0, ref average));
+            Assert.True(new MathOperationFactory().GetMultiSampleFunction(3, out var avg));
+            Assert.True(avg(sets, 0, ref average));
             Assert.Equal(new ushort[] { 20, 40 }, average.SamplesUInt16);
         }
     }
