@@ -177,8 +177,8 @@ namespace DataAcquisitionLayer.Model
         }
 
         /// <summary>
-        /// Unlike the polling merge, this appends every probed device as it is. Existing entries
-        /// are neither matched nor removed, and the event is always raised.
+        /// Replaces the stored devices with the probed ones, each as it is, and always raises
+        /// the event.
         /// </summary>
         void GetZeroConfData()
         {
@@ -186,6 +186,7 @@ namespace DataAcquisitionLayer.Model
 
             lock (LockObject)
             {
+                ZeroConfDevices.Clear();
                 foreach (var item in TempDevices)
                 {
                     ZeroConfDevices.Add(item);

@@ -163,6 +163,8 @@ namespace WeldMonitor.Tests
             {
                 var devices = new EVRARIAZeroConfDevices();
                 devices.ReadZeroConfData();
+                devices.ReadZeroConfData();
+                Assert.Single(devices.GetDeviceNames(), Laser02);
                 var info = devices.GetDeviceInfo(Laser02);
 
                 Assert.Equal(new[] { "127.0.0.1", "5000", "a\nb\n", "127.0.0.1", "5001", "5002", "laser", "c\n" },
