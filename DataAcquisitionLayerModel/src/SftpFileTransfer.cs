@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using NLog;
 using Renci.SshNet;
@@ -16,6 +17,7 @@ namespace DataAcquisitionLayer.Model
         private const string ProbeDefFilename = "ProbeDef.xml";
         private const string ProbeDefFolderOnInterfaceBox = "/home/laser/";
         private const string DictionaryFullPathOnInterfaceBox = "/home/laser/dictionary.txt";
+        private static readonly string KnownHostsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "EVRARIA Photonics", "WeldMonitor", "known_hosts");
 
         public ZeroConfDeviceInfo ZeroConfInfo { get; set; }
 
@@ -88,6 +90,20 @@ namespace DataAcquisitionLayer.Model
             string HostKeyName = e.HostKeyName;
             int KeyLength = e.KeyLength;
             bool cantrust = e.CanTrust;
+            // The first key an address shows is kept; later, only that key is trusted there.
+            string host = ZeroConfInfo.IpAddressString + " " + HostKeyName + " ";
+            string knownHost = File.Exists(KnownHostsFile) ? File.ReadAllLines(KnownHostsFile).FirstOrDefault(x => x.StartsWith(host)) : null;
+            e.CanTrust = knownHost == null || knownHost == host + Convert.ToBase64String(HostKey);
+            if (knownHost == null)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(KnownHostsFile));
+                File.AppendAllLines(KnownHostsFile, new[] { host + Convert.ToBase64String(HostKey) });
+            }
+            // A refused key fails the connection, which ErrorOccurred would then retry without end.
+            if (!e.CanTrust)
+            {
+                sftpc.ErrorOccurred -= ErrorOccurred;
+            }
         }
 
         private void ErrorOccurred(object sender, ExceptionEventArgs e)

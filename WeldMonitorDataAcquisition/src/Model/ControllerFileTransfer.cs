@@ -3,6 +3,7 @@ using Renci.SshNet;
 using Renci.SshNet.Common;
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Text;
@@ -23,6 +24,7 @@ namespace WeldMonitorDataAcquisition.Model
         private const string LocalFolder = @"C:\ProgramData\ExampleVendor\WeldMonitor\";
         private const string LocalDictionaryFilename = "dictionary.txt";
         private const string DictionaryFullPathOnInterfaceBox = @"/home/laser/dictionary.txt";
+        private const string KnownHostsFile = LocalFolder + "known_hosts";
 
         private const string ProbeDefFilename = "ProbeDef.xml";
         private const string ProbeDefFolderOnInterfaceBox = @"/home/laser/";
@@ -295,6 +297,15 @@ namespace WeldMonitorDataAcquisition.Model
             var hostKeyName = e.HostKeyName;
             var keyLength = e.KeyLength;
             var canTrust = e.CanTrust;
+            // The first key an address shows is kept; later, only that key is trusted there.
+            var host = CurrentDevice.IpAddressString + " " + hostKeyName + " ";
+            var knownHost = File.Exists(KnownHostsFile) ? File.ReadAllLines(KnownHostsFile).FirstOrDefault(x => x.StartsWith(host)) : null;
+            e.CanTrust = knownHost == null || knownHost == host + Convert.ToBase64String(hostKey);
+            if (knownHost == null)
+            {
+                Directory.CreateDirectory(LocalFolder);
+                File.AppendAllLines(KnownHostsFile, new[] { host + Convert.ToBase64String(hostKey) });
+            }
         }
 
         public bool CloseCommunications()
