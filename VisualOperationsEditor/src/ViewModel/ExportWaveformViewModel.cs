@@ -41,9 +41,6 @@ namespace VisualOperationsEditor.ViewModel
 
         private void OptionsCommandExecute(object obj)
         {
-            // The file type is reset to CSV before every edit, so the dialog always opens on CSV
-            // whatever was saved before.
-            ExportFileType = "CSV";
             Point controlLocation = GetControlLocation();
             ExportWaveformOptions exportWaveformOptions = new ExportWaveformOptions();
             ExportWaveformOptionsViewModel exportWaveformOptionsViewModel = exportWaveformOptions.DataContext as ExportWaveformOptionsViewModel;
