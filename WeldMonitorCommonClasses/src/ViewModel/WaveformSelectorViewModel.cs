@@ -331,9 +331,9 @@ namespace WeldMonitorCommonClasses.ViewModel
 
         /// <summary>
         /// Pads each waveform with an empty value for every definition it lacks, matched by
-        /// DisplayName, so every grid column has a cell to bind to. Only waveforms with fewer
-        /// values than definitions are checked. Example: definitions A, B, C and a waveform holding
-        /// only A gets B and C appended with "".
+        /// DisplayName, at that definition's position, so grid column i binds to definition i's
+        /// value. Only waveforms with fewer values than definitions are checked. Example:
+        /// definitions A, B, C and a waveform holding only C gets A and B with "" before it.
         /// </summary>
         private void AddMissingWaveformProperties(List<DataVector> waveforms)
         {
@@ -348,7 +348,7 @@ namespace WeldMonitorCommonClasses.ViewModel
                             WaveformPropertyValue wpv = new WaveformPropertyValue();
                             wpv.DisplayName = wp.DisplayName;
                             wpv.PropertyValue = "";
-                            w.UserDefinedProperties.Add(wpv);
+                            w.UserDefinedProperties.Insert(waveformPropertyDefinitions.IndexOf(wp), wpv);
                         }
                     }
                 }
