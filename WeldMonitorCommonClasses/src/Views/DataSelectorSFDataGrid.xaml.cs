@@ -97,10 +97,10 @@ namespace WeldMonitorCommonClasses.Views
 
                     sampleSelector.Selected = true;
                 }
-            }
 
-            // Refreshes the view so the check box column shows the changed Selected values.
-            dataGrid.View.Refresh();
+                // Refreshes the view so the check box column shows the changed Selected values.
+                dataGrid.View.Refresh();
+            }
         }
 
         /// <summary>
@@ -118,9 +118,9 @@ namespace WeldMonitorCommonClasses.Views
 
                     sampleSelector.Selected = false;
                 }
-            }
 
-            dataGrid.View.Refresh();
+                dataGrid.View.Refresh();
+            }
         }
     }
 }

@@ -30,9 +30,9 @@ namespace WeldMonitorCommonClasses.Views
                 {
                     (it.Data as Model.WaveformSelector).Selected = true;
                 }
+                // Refreshes the view so the row check boxes redraw with the new values.
+                dataGrid.View.Refresh();
             }
-            // Refreshes the view so the row check boxes redraw with the new values.
-            dataGrid.View.Refresh();
         }
 
         private void CheckBox_Unchecked(object sender, RoutedEventArgs e)
@@ -44,8 +44,8 @@ namespace WeldMonitorCommonClasses.Views
                 {
                     (it.Data as Model.WaveformSelector).Selected = false;
                 }
+                dataGrid.View.Refresh();
             }
-            dataGrid.View.Refresh();
         }
 
         /// <summary>
