@@ -90,8 +90,9 @@ namespace WeldMonitorCommonClasses.Model
                         int.TryParse(dlgvm.WaveformPropertyValues[i].PropertyValue, out int value);
                         theProp.CurrentValue = theProp.StartingValue = value;
                         // Marks the property as already asked, so GetValues will not prompt for it
-                        // again on its first call.
-                        if (theProp.Wpv.IsEnterOnceAtStartChecked)
+                        // again on its first call. An auto-increment one stays unmarked, so its
+                        // first call returns the entered value as the seed.
+                        if (theProp.Wpv.IsEnterOnceAtStartChecked && !theProp.Wpv.AutoIncrement)
                             theProp.InvokedFirstTime = true;
                     }
                 });
@@ -195,9 +196,7 @@ namespace WeldMonitorCommonClasses.Model
                         {
                             if (!cv.InvokedFirstTime)
                             {
-                                // If the start-up dialog already set InvokedFirstTime, this
-                                // seeding is skipped and the value from that dialog is used as the
-                                // start.
+                                // The value entered in the start-up dialog is the seed.
                                 cv.InvokedFirstTime = true;
                                 returnValue.Add(cv.Wpv.DisplayName, cv.Wpv.PropertyValue);
                                 int.TryParse(cv.Wpv.PropertyValue, out int i);
