@@ -161,7 +161,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return dataVectors;
         }

@@ -150,7 +150,7 @@ namespace Operations.Model
             // Runs the operation lazily the first time any getter is called.
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return ChannelData;
         }
@@ -159,7 +159,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return DataRate;
         }
@@ -168,7 +168,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return dataVectors;
         }

@@ -69,7 +69,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return filteredDataVectors;
         }

@@ -126,7 +126,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return ChannelData;
         }
@@ -135,7 +135,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return DataRate;
         }
@@ -144,7 +144,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return dataVectors;
         }

@@ -189,7 +189,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return ChannelData;
         }
@@ -198,7 +198,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return DataRate;
         }
@@ -207,7 +207,7 @@ namespace Operations.Model
         {
             if (!HasRun)
             {
-                Action();
+                Action().Wait();
             }
             return dataVectors;
         }
