@@ -92,12 +92,13 @@ namespace DataAcquisitionLayer.Model
             bool cantrust = e.CanTrust;
             // The first key an address shows is kept; later, only that key is trusted there.
             string host = ZeroConfInfo.IpAddressString + " " + HostKeyName + " ";
+            string entry = host + Convert.ToBase64String(HostKey);
             string knownHost = File.Exists(KnownHostsFile) ? File.ReadAllLines(KnownHostsFile).FirstOrDefault(x => x.StartsWith(host)) : null;
-            e.CanTrust = knownHost == null || knownHost == host + Convert.ToBase64String(HostKey);
+            e.CanTrust = knownHost == null || knownHost == entry;
             if (knownHost == null)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(KnownHostsFile));
-                File.AppendAllLines(KnownHostsFile, new[] { host + Convert.ToBase64String(HostKey) });
+                File.AppendAllLines(KnownHostsFile, new[] { entry });
             }
             // A refused key fails the connection, which ErrorOccurred would then retry without end.
             if (!e.CanTrust)

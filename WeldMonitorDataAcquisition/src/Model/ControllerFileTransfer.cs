@@ -299,12 +299,13 @@ namespace WeldMonitorDataAcquisition.Model
             var canTrust = e.CanTrust;
             // The first key an address shows is kept; later, only that key is trusted there.
             var host = CurrentDevice.IpAddressString + " " + hostKeyName + " ";
+            var entry = host + Convert.ToBase64String(hostKey);
             var knownHost = File.Exists(KnownHostsFile) ? File.ReadAllLines(KnownHostsFile).FirstOrDefault(x => x.StartsWith(host)) : null;
-            e.CanTrust = knownHost == null || knownHost == host + Convert.ToBase64String(hostKey);
+            e.CanTrust = knownHost == null || knownHost == entry;
             if (knownHost == null)
             {
                 Directory.CreateDirectory(LocalFolder);
-                File.AppendAllLines(KnownHostsFile, new[] { host + Convert.ToBase64String(hostKey) });
+                File.AppendAllLines(KnownHostsFile, new[] { entry });
             }
         }
 
